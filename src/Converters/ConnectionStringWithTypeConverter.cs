@@ -1,0 +1,55 @@
+using System;
+using System.Globalization;
+using System.Windows;
+using System.Windows.Data;
+using Install.Common;
+
+namespace Install.Converters
+{
+    public class ConnectionStringWithTypeConverter : IMultiValueConverter
+    {
+        /// <summary>
+        /// Software entries show only the name; right-to-left layouts use "name-type" instead of
+        /// parentheses, which would mirror badly.
+        /// </summary>
+        public string FormatDisplayPrinterName(string values1, string values2, string printerName)
+        {
+            // for software, driver name only print
+            if (string.Equals(values1, "Software", StringComparison.OrdinalIgnoreCase))
+            {
+                return printerName;
+            }
+
+            if (CultureService.SettingFlowDirection() == FlowDirection.RightToLeft)
+            {
+                return printerName + "-" + values2;
+            }
+              
+            return printerName + " (" + values2 + ")";
+        }
+        public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
+        {
+            // Expects name, kind and connection type in that order; fewer than three bindings
+            // shows nothing.
+            if (values == null || values.Length < 3)
+            {
+                return string.Empty;
+            }
+
+            var printerName = values[0].ToString();
+            // Any unset binding falls back to the bare name; values[0] is read before this check,
+            // so a null name throws.
+            if (values[1] == null || values[0] == DependencyProperty.UnsetValue || values[1] == DependencyProperty.UnsetValue || values[2] == DependencyProperty.UnsetValue)
+            {
+                return printerName;
+            }
+
+            return this.FormatDisplayPrinterName(values[1].ToString(), values[2].ToString(), printerName);
+        }
+
+        public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}
