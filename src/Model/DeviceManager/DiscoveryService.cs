@@ -8,7 +8,6 @@ namespace Install.Model.DeviceManager
     using System.Collections.ObjectModel;
     using System.Threading;
     using System.Threading.Tasks;
-    using TemporaryDatabase;
 
     /// <summary>
     /// This is discovery service class

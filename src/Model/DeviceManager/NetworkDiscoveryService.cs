@@ -2,7 +2,6 @@ namespace Install.Model.DeviceManager
 {
     using Common;
     using Common.Log;
-    using global::MahApps.Metro.Controls.Dialogs;
     using Properties;
     using System;
     using System.Collections.Generic;

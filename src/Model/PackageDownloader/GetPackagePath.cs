@@ -10,7 +10,6 @@ using Install.Common;
 using Install.Common.Log;
 using Install.Model.ContentDataStorage;
 using Install.Model.DeviceManager;
-using Install.Model.DeviceManager.NetworkDiscoveryService;
 using Install.Properties;
 
 namespace Install.Model.PackageDownloader
