@@ -7,6 +7,7 @@ namespace Install.Model.DeviceManager
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.Linq;
+    using System.Text.RegularExpressions;
     using System.Threading.Tasks;
 
     /// <summary>
@@ -15,9 +16,9 @@ namespace Install.Model.DeviceManager
     public static class USBDiscoveryService
     {
         /// <summary>
-        /// Windows lists the USB printers it has installed here: one key per hardware ID (made
-        /// from the printer's device ID), one subkey per device, whose name ends with its port
-        /// (e.g. "7&amp;2B3C4D5E&amp;0&amp;USB001").
+        /// Windows lists the USB printers it has installed here: one key per hardware ID (the
+        /// maker and model of the printer's device ID and a checksum), one subkey per device,
+        /// whose name ends with its port (e.g. "7&amp;2B3C4D5E&amp;0&amp;USB001").
         /// </summary>
         private const string UsbPrintKey = @"SYSTEM\CurrentControlSet\Enum\USBPRINT";
 
@@ -46,8 +47,7 @@ namespace Install.Model.DeviceManager
 
                     foreach (string hardwareId in usbPrint.GetSubKeyNames())
                     {
-                        // The hardware ID is the device ID with a checksum after it.
-                        var info = searchInfos.FirstOrDefault(x => !string.IsNullOrEmpty(x.DeviceID) && hardwareId.StartsWith(x.DeviceID, StringComparison.OrdinalIgnoreCase));
+                        var info = searchInfos.FirstOrDefault(x => !string.IsNullOrEmpty(x.DeviceID) && hardwareId.StartsWith(GetHardwareId(x.DeviceID), StringComparison.OrdinalIgnoreCase));
                         if (info == null)
                         {
                             continue;
@@ -75,6 +75,24 @@ namespace Install.Model.DeviceManager
             Logger.WriteDebugging("lstPrinter : {0}", lstPrinter.Count);
             Logger.WriteDebugging("END");
             return lstPrinter;
+        }
+
+        /// <summary>
+        /// Hardware ID without its checksum for an IEEE 1284 device ID: "MFG:Maker;MDL:Model X;"
+        /// gives "MakerModel_X". A device ID of another form is taken as it is.
+        /// </summary>
+        /// <param name="deviceId">device ID of the model list</param>
+        /// <returns>hardware ID prefix</returns>
+        private static string GetHardwareId(string deviceId)
+        {
+            Match mfg = Regex.Match(deviceId, "MFG:([^;]*)");
+            Match mdl = Regex.Match(deviceId, "MDL:([^;]*)");
+            if (!mfg.Success || !mdl.Success)
+            {
+                return deviceId;
+            }
+
+            return (mfg.Groups[1].Value.Trim() + mdl.Groups[1].Value.Trim()).Replace(' ', '_');
         }
     }
 }
