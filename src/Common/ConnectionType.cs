@@ -1,0 +1,18 @@
+namespace Install.Common
+{
+    /// <summary>
+    /// How a printer is connected
+    /// </summary>
+    public enum ConnectionType
+    {
+        /// <summary>
+        /// Network
+        /// </summary>
+        NET,
+
+        /// <summary>
+        /// USB
+        /// </summary>
+        USB,
+    }
+}
