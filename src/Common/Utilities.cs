@@ -45,6 +45,15 @@ namespace Install.Common
         }
 
         /// <summary>
+        /// Execute an action in UI thread.
+        /// </summary>
+        /// <param name="action">Action method.</param>
+        public static void RunInUiThreadSync(Action action)
+        {
+            RunInUiThreadSync((Delegate)action);
+        }
+
+        /// <summary>
         /// Convert to string data to object.
         /// </summary>
         /// <typeparam name="T">Object type.</typeparam>
