@@ -191,7 +191,7 @@ namespace Install.Common.Log
                 return;
             }
 
-            Write(TraceEventType.Information, string.Format(CultureInfo.InvariantCulture, "View - {0}{1}", viewName, GAcontants.View));
+            Write(TraceEventType.Information, string.Format(CultureInfo.InvariantCulture, "View - {0}", viewName));
         }
 
         /// <summary>
