@@ -1,0 +1,101 @@
+using System;
+using System.IO;
+using Install.Common;
+using Install.Common.GA;
+using Install.Common.Log;
+using Xunit;
+
+namespace Install.Tests
+{
+    /// <summary>
+    /// Logs, analytics choice and vendor-name replacement (Install.Common).
+    /// </summary>
+    public class CommonTests
+    {
+        [Fact]
+        public void LogsLandInTheirFilesAndUserLogAndGALogKeepOnlyWhatTheirFiltersKeep()
+        {
+            var id = Guid.NewGuid().ToString("N");
+            new GASetting().UpdateGAInfomation(GAStatus.ON);
+            try
+            {
+                Logger.WriteDebugging("debug:{0}", id);
+                Logger.WriteDebugging("{raw}:" + id);
+                Logger.WriteInfo("info:{0}", id);
+                Logger.WriteUserInfo("user:{0}", id);
+                Logger.WriteError(false, "error:{0}", id);
+                Logger.WriteError(true, "usererror:{0}", id);
+                Logger.WriteError(new InvalidOperationException("exception:" + id), false);
+                Logger.WriteException(new InvalidOperationException("detail:" + id));
+                Logger.WriteGASendEvent("Category", "Action", "event:" + id, 1L);
+                Logger.WriteGASendView("view:" + id);
+            }
+            finally
+            {
+                new GASetting().UpdateGAInfomation(GAStatus.OFF);
+            }
+
+            var all = new[] { "debug", "{raw}", "info", "user", "error", "usererror", "exception", "detail", "event", "view" };
+            AssertLogKeeps("Debug.log", id, all, all);
+            AssertLogKeeps("User.log", id, all, new[] { "user", "usererror" });
+            AssertLogKeeps("GALog.log", id, all, new[] { "event", "view" });
+        }
+
+        [Fact]
+        public void AnalyticsChoiceSwitchesGALogWritingOnAndOff()
+        {
+            var id = Guid.NewGuid().ToString("N");
+            var setting = new GASetting();
+
+            setting.UpdateGAInfomation(GAStatus.OFF);
+            Logger.WriteGASendEvent("Category", "Action", "off1 " + id);
+            Logger.WriteGASendView("off1 " + id);
+            setting.UpdateGAInfomation(GAStatus.ON);
+            Logger.WriteGASendEvent("Category", "Action", "on " + id);
+            setting.UpdateGAInfomation(GAStatus.OFF);
+            Logger.WriteGASendEvent("Category", "Action", "off2 " + id, 1L);
+
+            var gaLog = ReadLog("GALog.log");
+            Assert.DoesNotContain("off1 " + id, gaLog);
+            Assert.Contains("on " + id, gaLog);
+            Assert.DoesNotContain("off2 " + id, gaLog);
+        }
+
+        [Fact]
+        public void ReplaceVerndorNameInModuleNamePutsVendorAndModelOfThePrinterInTheModuleName()
+        {
+            var settings = Install.Properties.Settings.Default;
+            const string Module = "%NB_OEM_SHORT%/%OB_OEM_SHORT%/%NB_OEM_LONG%/%OB_OEM_LONG% %MODEL_NAME% Driver";
+            var vendors = settings.ShortVerndorName_NB + "/" + settings.ShortVerndorName_OB + "/" + settings.VerndorName_NB + "/" + settings.VerndorName_OB;
+
+            Assert.Equal(vendors + " P-100 Driver", Utilities.ReplaceVerndorNameInModuleName(Module, settings.VerndorName_OB + " P-100"));
+            Assert.Equal(vendors + " X-200 Driver", Utilities.ReplaceVerndorNameInModuleName(Module, settings.VerndorName_NB + " X-200"));
+            Assert.Equal(string.Empty, Utilities.ReplaceVerndorNameInModuleName(Module, string.Empty));
+        }
+
+        /// <summary>
+        /// Assert that a log holds the messages it keeps and none of the others.
+        /// </summary>
+        private static void AssertLogKeeps(string fileName, string id, string[] written, string[] kept)
+        {
+            var lines = ReadLog(fileName).Split('\n');
+            foreach (var tag in written)
+            {
+                var found = Array.Exists(lines, line => line.Contains(" " + tag + ":" + id, StringComparison.Ordinal));
+                Assert.True(found == Array.IndexOf(kept, tag) >= 0, fileName + (found ? " keeps " : " misses ") + tag);
+            }
+        }
+
+        /// <summary>
+        /// Read a log file where CustomTraceListener writes it (the folder of the application data).
+        /// </summary>
+        private static string ReadLog(string fileName)
+        {
+            using (var stream = new FileStream(Utilities.GetAppDataFolder(fileName), FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))
+            using (var reader = new StreamReader(stream))
+            {
+                return reader.ReadToEnd();
+            }
+        }
+    }
+}
