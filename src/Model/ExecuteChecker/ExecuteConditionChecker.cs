@@ -1,6 +1,7 @@
 namespace Install.Model.ExecuteChecker
 {
     using System;
+    using Version = Install.Model.Version;
     using System.Threading;
     using System.Threading.Tasks;
 
