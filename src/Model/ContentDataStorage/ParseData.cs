@@ -293,13 +293,12 @@ namespace Install.Model.ContentDataStorage
 		}
 
 		/// <summary>
-		/// Package info is converted from an empty path here, so the package comes only from
-		/// whatever that conversion yields.
+		/// Package info is read from the module's own PackageInfoPath; both paths are local files.
 		/// </summary>
 		private void AddModuleConfig(Collection<ModuleConfig> moduleConfigList, ModuleItem list)
 		{
 			var moduleInfo = Utilities.ConvertStringXmlToObject<ModuleInfo>(list.ModuleFilePath);
-			var packageInfo = Utilities.ConvertStringXmlToObject<PackageInfo>(string.Empty);
+			var packageInfo = Utilities.ConvertStringXmlToObject<PackageInfo>(moduleInfo.PackageInfoPath);
 			var package = this.filter.PackageInfoFilter(packageInfo);
 			moduleConfigList.Add(this.SetModuleConfig(moduleInfo, package, list.IsRecommanded));
 		}

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Xml.Serialization;
 
 namespace Install.Model.ContentDataStorage.DataFormat
 {
@@ -12,6 +13,7 @@ namespace Install.Model.ContentDataStorage.DataFormat
 		/// <summary>
 		/// Destinations this reference applies to; null or empty never matches.
 		/// </summary>
+		[XmlArrayItem("Destination")]
 		public List<string> DestinationList { get; set; }
 	}
 }
