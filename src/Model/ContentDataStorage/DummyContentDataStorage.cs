@@ -216,8 +216,14 @@ namespace Install.Model.ContentDataStorage
                 if (moduleconfigList == null)
                 {
                     // When the module XML gives nothing, the culture-prefixed built-in list is
-                    // used. The printer collection argument does not affect the result.
+                    // used. The printer collection argument does not affect that list.
                     moduleconfigList = this.DummyModuleConfigList();
+                }
+                else
+                {
+                    // The dummy module files name no printer, so each selected printer gets its
+                    // own copy of every module, as the server storage tags its modules.
+                    moduleconfigList = this.GetModuleConfigForPrinters(moduleconfigList, printerCollection);
                 }
 
                 // Count is safe here because the fallback above guarantees a non-null list.
@@ -297,6 +303,35 @@ namespace Install.Model.ContentDataStorage
 
                 return devicemodelconfiglist;
             }).ConfigureAwait(false);
+        }
+
+        /// <summary>
+        /// Copies each module for each printer, tagged with the printer's name and destination and
+        /// checked when recommended.
+        /// </summary>
+        /// <param name="moduleconfigList">modules read from the dummy XML</param>
+        /// <param name="printerCollection">selected printers</param>
+        /// <returns>module config collection</returns>
+        private Collection<ModuleConfig> GetModuleConfigForPrinters(Collection<ModuleConfig> moduleconfigList, ObservableCollection<Printer> printerCollection)
+        {
+            var printerModules = new Collection<ModuleConfig>();
+            foreach (var printer in printerCollection)
+            {
+                foreach (var module in moduleconfigList)
+                {
+                    if (module != null)
+                    {
+                        var config = module.Clone();
+                        config.PrinterName = printer.Name;
+                        config.Destination = printer.Destination;
+                        config.IsChecked = config.IsRecommanded;
+                        config.SetTypeDriverNameForModule();
+                        printerModules.Add(config);
+                    }
+                }
+            }
+
+            return printerModules;
         }
 
         /// <summary>
