@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Xml.Serialization;
 
 namespace Install.Model.ContentServer.Entities
 {
@@ -7,6 +8,7 @@ namespace Install.Model.ContentServer.Entities
     /// server, NetInstTargetList.xml in the dummy data. Root element NetInstTargetList, one
     /// Product element each.
     /// </summary>
+    [XmlRoot("NetInstTargetList")]
     public class NetInstTargetList : List<Product>
     {
     }
