@@ -73,7 +73,7 @@ namespace Install.View
             }
             catch (Exception ex)
             {
-                Log.Logger.WriteError(true, ex.HResult.ToString(CultureInfo.InvariantCulture), "Check value null");
+                Common.Log.Logger.WriteError(true, ex.HResult.ToString(CultureInfo.InvariantCulture), "Check value null");
             }
         }
 

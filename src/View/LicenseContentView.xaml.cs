@@ -57,7 +57,7 @@ namespace Install.View
             }
             catch (System.InvalidOperationException ex)
             {
-                Log.Logger.WriteError(ex, false);
+                Common.Log.Logger.WriteError(ex, false);
             }
         }
 
@@ -152,7 +152,7 @@ namespace Install.View
             }
             catch (System.Exception ex)
             {
-                Log.Logger.WriteError(ex, false);
+                Common.Log.Logger.WriteError(ex, false);
             }
 
             // Marked handled even when launching fails, so the link never navigates on its own.
@@ -236,7 +236,7 @@ namespace Install.View
             }
             catch (Exception ex)
             {
-                Log.Logger.WriteError(ex, false);
+                Common.Log.Logger.WriteError(ex, false);
                 // On failure the whole text is shown as plain text with no link.
                 var baseTextDemain = !string.IsNullOrEmpty(baseText) ? baseText : string.Empty;
                 listInlines.Add(new Run(baseTextDemain));

@@ -1,4 +1,3 @@
-using GoogleAnalytics;
 using Install.Common;
 using Install.Common.Log;
 using Install.Model;

@@ -7,7 +7,7 @@ using System.Windows.Input;
 
 using Install.Common;
 using Install.Common.Log;
-using Install.Common.SwitchPages;
+using static Install.Common.SwitchPages;
 using Install.Model;
 using Install.Model.DeviceManager;
 using Install.Model.ExecuteChecker;

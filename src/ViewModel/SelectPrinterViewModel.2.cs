@@ -16,7 +16,7 @@ namespace Install.ViewModel
     /// This view model holds the auto-found and hand-added printer lists and reports the selected
     /// printers as analytics events.
     /// </summary>
-    public class SelectPrinterViewModel : PropertyChangedBase
+    public partial class SelectPrinterViewModel : PropertyChangedBase
     {
         #region Init ViewModel
 
