@@ -148,7 +148,7 @@ namespace Install.View
                     uri = e.Uri.LocalPath;
                 }
                 else { uri = e.Uri.AbsoluteUri; }
-                Process.Start(new ProcessStartInfo(uri));
+                Process.Start(new ProcessStartInfo(uri) { UseShellExecute = true });
             }
             catch (System.Exception ex)
             {

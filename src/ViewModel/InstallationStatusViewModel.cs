@@ -930,7 +930,7 @@ namespace Install.ViewModel
 
                 if (File.Exists(pathLogFile))
                 {
-                    Process.Start(pathLogFile);
+                    Process.Start(new ProcessStartInfo(pathLogFile) { UseShellExecute = true });
                 }
             }
             catch (Exception ex)
