@@ -9,7 +9,6 @@ using Install.Model.DeviceManager;
 using Install.Model.ExecuteChecker;
 using Install.Model.ModuleManager;
 using Install.Model.PackageDownloader;
-using Install.Properties;
 using Install.View;
 using Install.ViewModel;
 
@@ -52,8 +51,8 @@ namespace Install
                 ConfirmMessageUtils.ShowConfirmMessage(new ConfirmMessageSettings
                 {
                     MessageType = MessageType.Error,
-                    MessageHeader = Resources.UI_ERROR_TITLE,
-                    MessageContent = Resources.MSG_MULTIPLE_STARTUP
+                    MessageHeader = Install.Properties.Resources.UI_ERROR_TITLE,
+                    MessageContent = Install.Properties.Resources.MSG_MULTIPLE_STARTUP
                 });
                 Logger.WriteDebugging("END");
                 this.Shutdown();

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using Install.Common;
 using Install.Common.Log;
-using Install.Properties;
 using Install.ViewModel;
 using MahApps.Metro.Controls;
 
@@ -43,8 +42,8 @@ namespace Install.View
             bool? result = ConfirmMessageUtils.ShowConfirmMessage(new ConfirmMessageSettings
             {
                 MessageType = MessageType.YesNo,
-                MessageHeader = Resources.UI_CONFIRM_TITLE,
-                MessageContent = Resources.MSG_CONFIRM_TO_EXIT_APP
+                MessageHeader = Properties.Resources.UI_CONFIRM_TITLE,
+                MessageContent = Properties.Resources.MSG_CONFIRM_TO_EXIT_APP
             });
 
             // Only Yes closes the wizard; No or a dialog closed another way keeps it open.
