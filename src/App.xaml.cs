@@ -69,8 +69,6 @@ namespace Install
                 InstallerFactory.IsDummyMode = true;
             }
 
-            Logger.WriteDebugging("DummyMode : {0}", InstallerFactory.IsDummyMode);
-
             // The window is known to SwitchPages before its view model is made, because the view
             // model navigates its frame to the licence page at once.
             MainWindow mainWindow = new MainWindow();
