@@ -1,14 +1,9 @@
 using System;
 using System.Globalization;
-using System.Linq;
 using System.Threading;
 using System.Windows;
 using Install.Common;
 using Install.Common.Log;
-using Install.Model.DeviceManager;
-using Install.Model.ExecuteChecker;
-using Install.Model.ModuleManager;
-using Install.Model.PackageDownloader;
 using Install.View;
 using Install.ViewModel;
 
@@ -23,11 +18,6 @@ namespace Install
         /// Name of the mutex that tells a second copy of the wizard that one is already running.
         /// </summary>
         private const string SingleInstanceMutexName = "Install.SetupWizard.SingleInstance";
-
-        /// <summary>
-        /// Argument of the start that runs every step on the dummy classes.
-        /// </summary>
-        private const string DummyModeArgument = "/dummy";
 
         /// <summary>
         /// Held for the life of the process, so the mutex stays owned while the wizard runs.
@@ -57,16 +47,6 @@ namespace Install
                 Logger.WriteDebugging("END");
                 this.Shutdown();
                 return;
-            }
-
-            if (e.Args.Any(arg => string.Equals(arg, DummyModeArgument, StringComparison.OrdinalIgnoreCase)))
-            {
-                ExecuteConditionCheckerFactory.IsDummyMode = true;
-                DiscoveryServiceFactory.IsDummyMode = true;
-                PrinterGeneratorFactory.IsDummyMode = true;
-                ConfigurateModuleFactory.IsDummyMode = true;
-                GetPackagePathFactory.IsDummyMode = true;
-                InstallerFactory.IsDummyMode = true;
             }
 
             // The window is known to SwitchPages before its view model is made, because the view
