@@ -1,4 +1,3 @@
-using GoogleAnalytics;
 using Install.Common;
 using Install.Common.Log;
 using Install.Model;
@@ -931,7 +930,7 @@ namespace Install.ViewModel
 
                 if (File.Exists(pathLogFile))
                 {
-                    Process.Start(pathLogFile);
+                    Process.Start(new ProcessStartInfo(pathLogFile) { UseShellExecute = true });
                 }
             }
             catch (Exception ex)
