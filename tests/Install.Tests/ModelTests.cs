@@ -99,17 +99,17 @@ namespace Install.Tests
             Assert.Equal(
                 new[]
                 {
-                    "Network Printer A||%MODEL_NAME% PCL Driver|Driver|True",
-                    "Network Printer A||%MODEL_NAME% PS Driver|Driver|False",
+                    "Network Printer A||PCL Driver|Driver|True",
+                    "Network Printer A||PS Driver|Driver|False",
                     "Network Printer A||Network Scan Utility|Software|True",
-                    Settings.Default.VerndorName_NB + " DP-2100|NB|%MODEL_NAME% PCL Driver|Driver|True",
-                    Settings.Default.VerndorName_NB + " DP-2100|NB|%MODEL_NAME% PS Driver|Driver|False",
+                    Settings.Default.VerndorName_NB + " DP-2100|NB|PCL Driver|Driver|True",
+                    Settings.Default.VerndorName_NB + " DP-2100|NB|PS Driver|Driver|False",
                     Settings.Default.VerndorName_NB + " DP-2100|NB|Network Scan Utility|Software|True",
                 },
                 modules.Select(x => string.Join("|", x.PrinterName, x.Destination, x.ModuleName, x.Type, x.IsChecked)));
             var pcl = modules[0];
             Assert.Equal(ModuleCategories.Print, pcl.Category);
-            Assert.Equal("%MODEL_NAME% PCL", pcl.DriverName);
+            Assert.Equal("PCL", pcl.DriverName);
             Assert.Equal("PCL_Driver.zip", pcl.Installinfo.PackageName);
             Assert.Equal("./DummyXMLFiles/Install/Products/duumy/PCLDriver_PackageInfo.xml", pcl.Installinfo.PkgUrl);
             Assert.Equal("/dt PCL /port %PORT% /duplex %DUPLEX%", pcl.Installinfo.Command);
