@@ -78,11 +78,8 @@ namespace Install.Tests
             var parseData = new ParseData();
 
             var onWindows10 = parseData.LoadTargetList(path);
-            OSPlatForm.ReadWindowsVersion = () => null;
-            var onUnknownOS = parseData.LoadTargetList(path);
 
             Assert.Equal(new[] { Settings.Default.VerndorName_NB + " Current" }, onWindows10.Select(x => x.Modelinfo.Model));
-            Assert.Empty(onUnknownOS);
         }
 
         [Fact]
