@@ -10,7 +10,7 @@ namespace Install.Model
     {
         private string moduleName;
         private string status = string.Empty;
-        private InstallStatus installStatus;
+        private volatile InstallStatus installStatus;
         private bool isChecked;
 
         /// <summary>
@@ -97,12 +97,20 @@ namespace Install.Model
         }
 
         /// <summary>
-        /// Gets or sets the install state
+        /// Gets or sets the install state. The field is volatile: InstallManager's install side
+        /// waits in a loop for the state the download side sets.
         /// </summary>
         public InstallStatus InstallStatus
         {
             get { return this.installStatus; }
-            set { this.SetProperty(ref this.installStatus, value); }
+            set
+            {
+                if (this.installStatus != value)
+                {
+                    this.installStatus = value;
+                    this.OnPropertyChanged("InstallStatus");
+                }
+            }
         }
 
         /// <summary>
