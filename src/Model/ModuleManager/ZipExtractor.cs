@@ -1,5 +1,6 @@
 namespace Install.Model.ModuleManager
 {
+    using Common;
     using Common.Log;
     using System;
     using System.Globalization;
@@ -8,13 +9,14 @@ namespace Install.Model.ModuleManager
     using System.Threading.Tasks;
 
     /// <summary>
-    /// Unpacks a zip package into a folder beside it.
+    /// Unpacks a zip package into this run's temporary folder (%TEMP%\GuidFolder), which the
+    /// complete step deletes.
     /// </summary>
     public class ZipExtractor : IExtractor
     {
         /// <summary>
-        /// Unpacks the package into a folder named after it and points the command generator's
-        /// installer path into that folder.
+        /// Unpacks the package into a folder named after its module and itself in the temporary
+        /// folder of this run, and points the command generator's installer path into that folder.
         /// </summary>
         /// <param name="cmdGenerator">cmdGenerator class</param>
         /// <returns>Path of the extracted folder, empty on failure (HresultException set)</returns>
@@ -22,7 +24,7 @@ namespace Install.Model.ModuleManager
         {
             Logger.WriteDebugging("START");
             string packagePath = cmdGenerator.PackagePath;
-            string extractDir = Path.Combine(Path.GetDirectoryName(packagePath), Path.GetFileNameWithoutExtension(packagePath));
+            string extractDir = Path.Combine(Path.GetTempPath(), SwitchPages.GuidFolder.ToString(), Path.GetFileName(Path.GetDirectoryName(packagePath)), Path.GetFileNameWithoutExtension(packagePath));
             try
             {
                 await Task.Run(() => ZipFile.ExtractToDirectory(packagePath, extractDir, true)).ConfigureAwait(false);
