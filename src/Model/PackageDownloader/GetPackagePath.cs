@@ -189,6 +189,7 @@ namespace Install.Model.PackageDownloader
 
             if (File.Exists(localPath))
             {
+                software.DownloadLocalPath = localPath;
                 software.InstallStatus = InstallStatus.DownloadComplete;
                 software.Status = Resources.UI_INSTALL_PROGRESS_STATUS_DOWNLOADING.Replace("xx", "100");
                 return localPath;
@@ -222,6 +223,8 @@ namespace Install.Model.PackageDownloader
                 }
             }
 
+            // The install side starts as soon as it sees DownloadComplete, so the path is set first.
+            software.DownloadLocalPath = localPath;
             software.InstallStatus = InstallStatus.DownloadComplete;
             software.Status = Resources.UI_INSTALL_PROGRESS_STATUS_DOWNLOADING.Replace("xx", "100");
 
