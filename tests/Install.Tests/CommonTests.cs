@@ -13,9 +13,10 @@ namespace Install.Tests
     public class CommonTests
     {
         [Fact]
-        public void LogsLandInTheirFilesAndUserLogAndGALogKeepOnlyWhatTheirFiltersKeep()
+        public void LogsLandInTheirFilesAndTheGALogOnlyWhileAnalyticsAreOn()
         {
             var id = Guid.NewGuid().ToString("N");
+            Logger.WriteGASendEvent("Category", "Action", "off:" + id);
             new GASetting().UpdateGAInfomation(GAStatus.ON);
             try
             {
@@ -35,30 +36,12 @@ namespace Install.Tests
                 new GASetting().UpdateGAInfomation(GAStatus.OFF);
             }
 
+            Logger.WriteGASendView("off:" + id);
             var all = new[] { "debug", "{raw}", "info", "user", "error", "usererror", "exception", "detail", "event", "view" };
             AssertLogKeeps("Debug.log", id, all, all);
             AssertLogKeeps("User.log", id, all, new[] { "user", "usererror" });
             AssertLogKeeps("GALog.log", id, all, new[] { "event", "view" });
-        }
-
-        [Fact]
-        public void AnalyticsChoiceSwitchesGALogWritingOnAndOff()
-        {
-            var id = Guid.NewGuid().ToString("N");
-            var setting = new GASetting();
-
-            setting.UpdateGAInfomation(GAStatus.OFF);
-            Logger.WriteGASendEvent("Category", "Action", "off1 " + id);
-            Logger.WriteGASendView("off1 " + id);
-            setting.UpdateGAInfomation(GAStatus.ON);
-            Logger.WriteGASendEvent("Category", "Action", "on " + id);
-            setting.UpdateGAInfomation(GAStatus.OFF);
-            Logger.WriteGASendEvent("Category", "Action", "off2 " + id, 1L);
-
-            var gaLog = ReadLog("GALog.log");
-            Assert.DoesNotContain("off1 " + id, gaLog);
-            Assert.Contains("on " + id, gaLog);
-            Assert.DoesNotContain("off2 " + id, gaLog);
+            Assert.DoesNotContain("off:" + id, ReadLog("GALog.log"));
         }
 
         [Fact]

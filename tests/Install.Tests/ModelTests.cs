@@ -12,15 +12,16 @@ using Install.Model.ContentDataStorage.DataFormat;
 using Install.Model.ContentServer.Entities;
 using Install.Model.DeviceManager;
 using Install.Model.ExecuteChecker;
+using Install.Model.ModuleManager;
 using Install.Properties;
 using Xunit;
 
 namespace Install.Tests
 {
     /// <summary>
-    /// Content data (Install.Model): server interface version, target list, modules and their
-    /// filters, module sort, bad files. Runs on the dummy data the program ships and on files
-    /// written here; the OS is Windows 10 and the culture en-US.
+    /// Content data (Install.Model): server check, printer search and modules in dummy mode, the
+    /// OS, architecture and language filters, module sort, bad files. Runs on the dummy data the
+    /// program ships and on files written here; the OS is Windows 10 and the culture en-US.
     /// </summary>
     public class ModelTests : IDisposable
     {
@@ -39,34 +40,55 @@ namespace Install.Tests
         }
 
         [Fact]
-        public async Task ServerInterfaceVersionIsReadAndOnlyTheSupportedMajorPasses()
+        public async Task ServerCheckReadsTheInterfaceVersionAndOnlyTheSupportedMajorPasses()
         {
-            IExecuteConditionChecker checker = new DummyExecuteConditionChecker();
+            ExecuteConditionCheckerFactory.IsDummyMode = true;
+            try
+            {
+                IExecuteConditionChecker checker = ExecuteConditionCheckerFactory.Create();
 
-            await checker.CheckContentServerAsync(CancellationToken.None);
+                await checker.CheckContentServerAsync(CancellationToken.None);
 
-            // 1.1 comes from DummyXMLFiles/.../NetInstServerIF.xml (the built-in fallback is 1.0).
-            Assert.Equal(1, checker.ServerIFVersion.Major);
-            Assert.Equal(1, checker.ServerIFVersion.Minor);
-            Assert.Equal(Settings.Default.SupportedMajorVersion, checker.ServerIFVersion.Major);
-            Assert.True(checker.EqualsSupportVersion(checker.ServerIFVersion));
-            Assert.False(checker.EqualsSupportVersion(new Model.Version(Settings.Default.SupportedMajorVersion + 1, 0)));
-            Assert.False(checker.EqualsSupportVersion(null));
+                // 1.1 comes from DummyXMLFiles/.../NetInstServerIF.xml (the built-in fallback is 1.0).
+                Assert.Equal(1, checker.ServerIFVersion.Major);
+                Assert.Equal(1, checker.ServerIFVersion.Minor);
+                Assert.True(checker.EqualsSupportVersion(checker.ServerIFVersion));
+                Assert.False(checker.EqualsSupportVersion(new Model.Version(Settings.Default.SupportedMajorVersion + 1, 0)));
+                Assert.False(checker.EqualsSupportVersion(null));
+            }
+            finally
+            {
+                ExecuteConditionCheckerFactory.IsDummyMode = false;
+            }
         }
 
         [Fact]
-        public async Task TargetListGivesDeviceModelConfigsNamedForTheVendorOfTheirDestination()
+        public async Task DummyPrinterSearchFindsItsPrintersAndKeepsTheTargetListNamedForTheVendorOfEachDestination()
         {
-            var configs = await new DummyContentDataStorage().LoadTargetListForSearchFilter(CancellationToken.None);
+            DiscoveryServiceFactory.IsDummyMode = true;
+            try
+            {
+                IDiscoveryService service = DiscoveryServiceFactory.Create();
 
-            Assert.Equal(
-                new[]
-                {
-                    Settings.Default.VerndorName_NB + " DP-2100|NB|duumy|Print, Scan|MFG:DRAVONOR;MDL:DP-2100;|1.3.6.1.4.1.99999.1.2100",
-                    Settings.Default.VerndorName_NB + " DP-3100|NB|duumy|Print, Scan|MFG:DRAVONOR;MDL:DP-3100;|1.3.6.1.4.1.99999.1.3100",
-                    Settings.Default.VerndorName_OB + " OP-1200|OB|duumy|Print, Fax, Scan|MFG:OFFIRA;MDL:OP-1200;|1.3.6.1.4.1.99998.1.1200",
-                },
-                configs.Select(x => string.Join("|", x.Modelinfo.Model, x.Modelinfo.Destination, x.Modelinfo.ModulePath, x.Modelinfo.Category, x.DeviceID, x.SysOID)));
+                var printers = await service.DiscoveryAsync(false, CancellationToken.None);
+
+                Assert.Equal(
+                    new[] { "Network Printer A|NET|1.1.1.1|True", "USB Printer B|USB|USB|True" },
+                    printers.Select(x => string.Join("|", x.Name, x.ConnectionType, x.ConnectionTypeStr, x.IsSelected)));
+                Assert.Equal(100, service.Progress);
+                Assert.Equal(
+                    new[]
+                    {
+                        Settings.Default.VerndorName_NB + " DP-2100|NB|duumy|Print, Scan|MFG:DRAVONOR;MDL:DP-2100;|1.3.6.1.4.1.99999.1.2100",
+                        Settings.Default.VerndorName_NB + " DP-3100|NB|duumy|Print, Scan|MFG:DRAVONOR;MDL:DP-3100;|1.3.6.1.4.1.99999.1.3100",
+                        Settings.Default.VerndorName_OB + " OP-1200|OB|duumy|Print, Fax, Scan|MFG:OFFIRA;MDL:OP-1200;|1.3.6.1.4.1.99998.1.1200",
+                    },
+                    service.ModelConfigList.Select(x => string.Join("|", x.Modelinfo.Model, x.Modelinfo.Destination, x.Modelinfo.ModulePath, x.Modelinfo.Category, x.DeviceID, x.SysOID)));
+            }
+            finally
+            {
+                DiscoveryServiceFactory.IsDummyMode = false;
+            }
         }
 
         [Fact]
@@ -91,7 +113,18 @@ namespace Install.Tests
                 new Printer { Name = Settings.Default.VerndorName_NB + " DP-2100", Destination = "NB", IsSelected = true },
             };
 
-            var modules = await new DummyContentDataStorage().LoadModuleConfig(printers, CancellationToken.None);
+            ConfigurateModuleFactory.IsDummyMode = true;
+            Collection<ModuleConfig> modules;
+            try
+            {
+                IConfigurateModule configurateModule = ConfigurateModuleFactory.Create();
+                await configurateModule.GetModuleConfigAsync(printers, CancellationToken.None);
+                modules = configurateModule.ModuleConfigList;
+            }
+            finally
+            {
+                ConfigurateModuleFactory.IsDummyMode = false;
+            }
 
             Assert.Equal(
                 new[]

@@ -51,28 +51,13 @@ namespace Install.Tests
         public void Dispose()
         {
             this.listener.Close();
+            Utilities.DeleteFolder(Path.GetTempPath() + SwitchPages.GuidFolder.ToString());
             Directory.Delete(this.server, true);
             Directory.Delete(this.folder, true);
         }
 
         [Fact]
-        public async Task ServerModelListFeedsThePrinterGenerator()
-        {
-            await this.LoadServerModelListAsync();
-            IPrinterGenerator generator = PrinterGeneratorFactory.Create();
-
-            await generator.GetModelListAsync(CancellationToken.None);
-            var found = await generator.FilterModelListAsync("2100");
-            Printer printer = generator.Generate(found.Single().Model, "192.0.2.10");
-
-            string nb = Settings.Default.VerndorName_NB, ob = Settings.Default.VerndorName_OB;
-            Assert.Equal(new[] { nb + " DP-2100", nb + " DP-3100", ob + " OP-1200" }, generator.ModelList.Select(x => x.Model));
-            Assert.Equal(nb + " DP-2100", printer.Name);
-            Assert.Equal("192.0.2.10", printer.ConnectionTypeStr);
-        }
-
-        [Fact]
-        public async Task ModelListedUnderTwoDestinationsIsOfferedOnceButFoundUnderBoth()
+        public async Task ServerModelListFeedsThePrinterGeneratorOnceForAModelListedUnderTwoDestinations()
         {
             string list = Path.Combine(this.server, "easysetup", "Products", "TargetProductList.xml");
             File.WriteAllText(list, File.ReadAllText(list).Replace("<Destination>OB</Destination>", "<Destination>NBAP</Destination>").Replace("OP-1200", "DP-2100"));
@@ -80,10 +65,14 @@ namespace Install.Tests
             IPrinterGenerator generator = PrinterGeneratorFactory.Create();
 
             await generator.GetModelListAsync(CancellationToken.None);
+            var found = await generator.FilterModelListAsync("2100");
+            Printer printer = generator.Generate(found.Single().Model, "192.0.2.10");
 
             string dp2100 = Settings.Default.VerndorName_NB + " DP-2100";
-            Assert.Equal(new[] { "NB" }, generator.ModelList.Where(x => x.Model == dp2100).Select(x => x.Destination));
+            Assert.Equal(new[] { dp2100 + "|NB", Settings.Default.VerndorName_NB + " DP-3100|NB" }, generator.ModelList.Select(x => x.Model + "|" + x.Destination));
             Assert.Equal(new[] { "NB", "NBAP" }, generator.ModelListNotFilter.Where(x => x.Model == dp2100).Select(x => x.Destination));
+            Assert.Equal(dp2100, printer.Name);
+            Assert.Equal("192.0.2.10", printer.ConnectionTypeStr);
         }
 
         [Fact]
@@ -114,6 +103,8 @@ namespace Install.Tests
             ExtractorFactory.ExtractType = pcl.Installinfo.ExtractType;
             string extractDir = await ExtractorFactory.Create().ExtractPackage(cmdGenerator);
 
+            // Unpacked in this run's temporary folder, which the complete step deletes.
+            Assert.StartsWith(Path.Combine(Path.GetTempPath(), SwitchPages.GuidFolder.ToString()), extractDir);
             Assert.Equal(Path.Combine(extractDir, "setup.cmd"), cmdGenerator.InstallerPath);
             Assert.Contains("exit /b 0", File.ReadAllText(cmdGenerator.InstallerPath));
             Assert.Equal("/dt PCL /port 192.0.2.10 /duplex 2", cmdGenerator.Command);
