@@ -72,7 +72,7 @@ namespace Install.Common
         {
             var previousPopup = CurrentPopup;
             Window owner = previousPopup ?? (Window)MWindow;
-            if (owner != null && owner != window && owner.IsLoaded)
+            if (owner != null && owner != window && PresentationSource.FromVisual(owner) != null)
             {
                 window.Owner = owner;
             }
