@@ -370,6 +370,7 @@ namespace Install.ViewModel
             Logger.WriteDebugging("START");
             // Path.GetTempPath ends with a separator, so plain concatenation forms the folder
             // path.
+            Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
             Utilities.DeleteFolder(Path.GetTempPath() + SwitchPages.GuidFolder.ToString());
             Logger.WriteDebugging("END");
         }

@@ -244,7 +244,7 @@ namespace Install.Model.ModuleManager
 
                 default:
                     Logger.WriteError(false, "{0}/{1}/{2}/{3}/{4} - {5}", software.PrinterName, Utilities.GetPortModule(software), software.ModuleName, software.Installinfo.Version, hitDescription, Resources.LOG_INSTALL_FAIL);
-                    Logger.WriteInfo("{0}/{1}/{2}/{3}/{4} - {5}", software.PrinterName, Utilities.GetPortModule(software), software.ModuleName, software.Installinfo.Version, hitDescription);
+                    Logger.WriteInfo("{0}/{1}/{2}/{3}/{4} - {5}", software.PrinterName, Utilities.GetPortModule(software), software.ModuleName, software.Installinfo.Version, hitDescription, Resources.LOG_INSTALL_FAIL);
                     Logger.WriteUserInfo("{0}{1} / v{2} {3}({4})", software.ModuleName, Utilities.GetPortModuleWithUserlog(software), software.Installinfo.Version, Resources.LOG_INSTALL_FAIL, exitCode);
                     SetSoftWareStatus(software, InstallStatus.InstallError, Resources.UI_INSTALL_PROGRESS_STATUS_FAIL);
                     Logger.WriteGASendEvent(hitCategory, string.Format(System.Globalization.CultureInfo.CurrentCulture, "Fail Install({0})", exitCode), exitCode.ToString(System.Globalization.CultureInfo.CurrentCulture));
