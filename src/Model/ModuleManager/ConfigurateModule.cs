@@ -8,7 +8,8 @@ namespace Install.Model.ModuleManager
     using System.Threading.Tasks;
 
     /// <summary>
-    /// Gets the modules for the selected printers from the content server.
+    /// Gets the modules for the selected printers from the content server, or from the dummy data
+    /// in dummy mode.
     /// </summary>
     public class ConfigurateModule : PropertyChangedBase, IConfigurateModule
     {
@@ -16,6 +17,20 @@ namespace Install.Model.ModuleManager
         /// progress
         /// </summary>
         private int progress;
+
+        /// <summary>
+        /// Whether the modules come from the dummy data
+        /// </summary>
+        private readonly bool isDummyMode;
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ConfigurateModule"/> class.
+        /// </summary>
+        /// <param name="isDummyMode">Whether the modules come from the dummy data</param>
+        public ConfigurateModule(bool isDummyMode)
+        {
+            this.isDummyMode = isDummyMode;
+        }
 
         /// <summary>
         /// Gets or sets the progress (0 to 100); the content storage raises it as each model's
@@ -50,7 +65,7 @@ namespace Install.Model.ModuleManager
         public async Task GetModuleConfigAsync(ObservableCollection<Printer> printerCollection, CancellationToken cancellationToken)
         {
             Logger.WriteDebugging("START");
-            IContentDataStorage dataStorage = new ServerContentDataStorage();
+            IContentDataStorage dataStorage = this.isDummyMode ? new DummyContentDataStorage() : new ServerContentDataStorage();
             this.ModuleConfigList = await dataStorage.LoadModuleConfig(printerCollection, cancellationToken).ConfigureAwait(false);
             Logger.WriteDebugging("END");
         }

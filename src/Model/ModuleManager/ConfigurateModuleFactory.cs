@@ -16,7 +16,7 @@ namespace Install.Model.ModuleManager
         /// <summary>
         /// The module configurator over the dummy data.
         /// </summary>
-        private static DummyConfigurateModule dummyConfigurateModule;
+        private static ConfigurateModule dummyConfigurateModule;
 
         /// <summary>
         /// Gets or sets a value indicating whether the dummy module configurator is used.
@@ -34,11 +34,11 @@ namespace Install.Model.ModuleManager
             if (IsDummyMode)
             {
                 Logger.WriteDebugging("END");
-                return dummyConfigurateModule ?? (dummyConfigurateModule = new DummyConfigurateModule());
+                return dummyConfigurateModule ?? (dummyConfigurateModule = new ConfigurateModule(true));
             }
 
             Logger.WriteDebugging("END");
-            return configurateModule ?? (configurateModule = new ConfigurateModule());
+            return configurateModule ?? (configurateModule = new ConfigurateModule(false));
         }
     }
 }
