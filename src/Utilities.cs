@@ -159,9 +159,9 @@ namespace Install
       try
       {
         var reader = new XmlSerializer(typeof(T));
-        // The file is opened with read/write sharing so it can still be read while another process
-        // holds it open.
-        using (XmlReader SR = XmlReader.Create(new System.IO.FileStream(fileName, System.IO.FileMode.Open, System.IO.FileAccess.ReadWrite, System.IO.FileShare.ReadWrite)))
+        // The file is opened for reading with read/write sharing so it can still be read while
+        // another process holds it open; the reader closes the file.
+        using (XmlReader SR = XmlReader.Create(new System.IO.FileStream(fileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite), new XmlReaderSettings { CloseInput = true }))
         {
           return reader.Deserialize(SR) as T;
         }

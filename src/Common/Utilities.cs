@@ -262,9 +262,9 @@ namespace Install.Common
             try
             {
                 var ser = new System.Xml.Serialization.XmlSerializer(typeof(T));
-                // The file is opened for read and write with ReadWrite sharing, so it can be read
-                // while another process has it open for writing.
-                using (var reader = XmlReader.Create(new FileStream(fileName, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite)))
+                // The file is opened for reading with ReadWrite sharing, so it can be read while
+                // another process has it open for writing; the reader closes the file.
+                using (var reader = XmlReader.Create(new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite), new XmlReaderSettings { CloseInput = true }))
                 {
                     return (T)ser.Deserialize(reader);
                 }

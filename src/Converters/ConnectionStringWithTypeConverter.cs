@@ -36,10 +36,10 @@ namespace Install.Converters
                 return string.Empty;
             }
 
-            var printerName = values[0].ToString();
-            // Any unset binding falls back to the bare name; values[0] is read before this check,
-            // so a null name throws.
-            if (values[1] == null || values[0] == DependencyProperty.UnsetValue || values[1] == DependencyProperty.UnsetValue || values[2] == DependencyProperty.UnsetValue)
+            // An unset or null name shows nothing.
+            var printerName = values[0] == DependencyProperty.UnsetValue ? string.Empty : System.Convert.ToString(values[0], culture);
+            // Any unset or null binding falls back to the bare name.
+            if (values[1] == null || values[2] == null || values[0] == DependencyProperty.UnsetValue || values[1] == DependencyProperty.UnsetValue || values[2] == DependencyProperty.UnsetValue)
             {
                 return printerName;
             }

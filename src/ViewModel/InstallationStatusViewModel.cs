@@ -339,14 +339,14 @@ namespace Install.ViewModel
             Logger.WriteDebugging("START");
 
             this.IsCancelBtnEnable = false;
+            AutoEventCancel.Reset();
             this.isSetCancel = false;
             this.ShowMesssageConfirm();
             this.CancelProgress();
-            // Set and then WaitOne(0) on an AutoResetEvent. If SetStateInstall is already waiting,
-            // it takes the signal and WaitOne(0) returns false. Otherwise the signal is consumed
-            // here and isSetCancel is true.
+            // isSetCancel is true again before the signal, so SetStateInstall either skips the wait
+            // or takes this signal; a signal left unused is cleared at the next click.
+            this.isSetCancel = true;
             AutoEventCancel.Set();
-            this.isSetCancel = AutoEventCancel.WaitOne(0, true);
 
             Logger.WriteDebugging("END");
         }

@@ -680,7 +680,9 @@ namespace Install.ViewModel
                         // While Select Printer
                         // If not select printer. Show Warning and no thing
                         // Else navigate to SelectFuncView
-                        if (!await NavigateToSelectPrinterFunc().ConfigureAwait(false))
+                        // Resumes on the UI thread, so FinishPage below advances PageArea and
+                        // SelectedIndex there and not beside the user's next click.
+                        if (!await NavigateToSelectPrinterFunc().ConfigureAwait(true))
                         {
                             return;
                         }
@@ -708,7 +710,7 @@ namespace Install.ViewModel
 
                         // This runs on the UI thread only because
                         // CanNexttoPageInstallContentScreen contains no await; adding one before
-                        // here would need the same marshalling as the select-printer branch.
+                        // here would need to resume on the UI thread as the select-printer branch does.
                         SwitchPages.MWindow.btnNext.Focus();
                         break;
                     case PageArea.PageInstallContent:

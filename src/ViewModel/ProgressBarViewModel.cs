@@ -299,6 +299,7 @@ namespace Install.ViewModel
                 {
                     this.cancellationSource.Dispose();
                     this.cancellationSource = null;
+                    this.AutoEventCancel?.Dispose();
                 }
 
                 this.disposedValue = true;
@@ -371,9 +372,16 @@ namespace Install.ViewModel
                 return;
             }
 
-            // An unsupported server version closes the main window here, but the search below
-            // still runs afterwards.
+            // An unsupported server version closes the main window here; the progress closes as
+            // above (it refuses to close while AutoEventCancel is set), and no printer search or
+            // analytics event runs.
             this.SearchPrinterShowMessage();
+            if (!this.ExecuteConditionChecker.EqualsSupportVersion(this.ExecuteConditionChecker.ServerIFVersion))
+            {
+                this.CloseProgressWhenFinish();
+                return;
+            }
+
             this.DiscoveryService.Progress = 0;
             var printerSearch = await this.DiscoveryService.DiscoveryAsync(false, this.cancellationSource.Token).ConfigureAwait(true);
             this.PrinterSearch = printerSearch;

@@ -264,9 +264,9 @@ namespace Install.ViewModel
         /// <param name="isDriverSelect">Is driver selected</param>
         public void FormatPrinterName(ref List<string> listUncheckPrinter, bool isDriverSelect)
         {
-            // The list is filled only when it is non-null and isDriverSelect is false. Each module
-            // with no driver type checked adds one label.
-            if (listUncheckPrinter != null && !isDriverSelect)
+            // The list is filled only when it and the collection are non-null and isDriverSelect is
+            // false. Each module with no driver type checked adds one label.
+            if (listUncheckPrinter != null && !isDriverSelect && this.DriverCollection != null)
             {
                 foreach (var module in this.DriverCollection)
                 {

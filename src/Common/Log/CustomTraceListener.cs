@@ -174,15 +174,9 @@ namespace Install.Common.Log
             string message,
             params object[] args)
         {
-            // Only the UserLog listener writes formatted events, and the args are ignored. Other
-            // listeners drop these calls.
-            var dateTimeNow = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.ffff", CultureInfo.InvariantCulture);
-            if (this.Name == "UserLog")
-            {
-                var writeLineMessage = string.Format(CultureInfo.InvariantCulture, "[{0}] {1}", dateTimeNow, message);
-                this.WriteLine(writeLineMessage);
-                return;
-            }
+            // The args are formatted into the message, which then takes the filters of each
+            // listener as any other event.
+            this.TraceEvent(eventCache, source, eventType, id, string.Format(CultureInfo.InvariantCulture, message, args));
         }
 
         /// <summary>
