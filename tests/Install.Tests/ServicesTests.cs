@@ -78,6 +78,10 @@ namespace Install.Tests
         [Fact]
         public async Task ModulesLoadedForAChosenPrinterAreThoseThatFitThisWindows()
         {
+            // A module with no package for the printer's destination (NB) is left out alone.
+            string manual = Path.Combine(this.server, "easysetup", "Products", "MFP", "JapaneseManual.xml");
+            File.WriteAllText(manual, File.ReadAllText(manual).Replace("<Destination>NB</Destination>", string.Empty));
+
             var modules = await this.LoadModulesForPrinterAsync();
 
             // The legacy fax utility (Windows 7 to 8.1) and the Japanese manual do not fit.
@@ -145,6 +149,7 @@ namespace Install.Tests
         {
             var finished = DummyModule();
             var cancelled = DummyModule();
+            InstallStatus afterCancel;
             GetPackagePathFactory.IsDummyMode = InstallerFactory.IsDummyMode = true;
             try
             {
@@ -157,6 +162,10 @@ namespace Install.Tests
                 {
                     installManager.CancelAsync();
                     await WithinTimeAsync(installManager.DownloadAndInstallAsync());
+                    afterCancel = cancelled.InstallStatus;
+
+                    // Retry downloads and installs what the cancel left.
+                    await WithinTimeAsync(installManager.RetryInstallAsync());
                 }
             }
             finally
@@ -166,7 +175,8 @@ namespace Install.Tests
 
             Assert.Equal(InstallStatus.Successful, finished.InstallStatus);
             Assert.Equal(Resources.UI_INSTALL_PROGRESS_STATUS_INSTALLED, finished.Status);
-            Assert.Equal(InstallStatus.NotInstalled, cancelled.InstallStatus);
+            Assert.Equal(InstallStatus.NotInstalled, afterCancel);
+            Assert.Equal(InstallStatus.Successful, cancelled.InstallStatus);
         }
 
         [Fact]

@@ -447,7 +447,7 @@ namespace Install.Model.ContentDataStorage
                     StrDriverName = string.Empty,
                     IsRem = true,
                     Category = ModuleCategories.Fax,
-                    StrDes = strCulture + "Network Scanner Utility",
+                    StrDes = strCulture + "Fax PhoneBook",
                     Info = dummyinfo_2,
                     Status = InstallStatus.Unknown,
                     StrPrinterName = "Network Printer A",

@@ -327,10 +327,14 @@ namespace Install.Model.ContentDataStorage
 
 		private async Task AddModuleConfigForGetAllAsync(DeviceModelInfo deviceInfo, Collection<ModuleConfig> moduleConfigList, ModuleInfo module, bool recommand, CancellationToken cancellationToken)
 		{
-			// Returns an empty PackageReference when no destination matches, leaving
-			// PackageInfoPath null and making the Replace below throw.
+			// Returns an empty PackageReference when no destination matches; such a module has no
+			// package for the device and is left out, the other modules stay.
 			var packagereferenece = this.filter.PackageReferenceFilter(module.PackageReferenceList, deviceInfo);
 			var packageInfoPath = packagereferenece.PackageInfoPath;
+			if (packageInfoPath == null)
+			{
+				return;
+			}
 
 			// set PackageInfoPath to module Object
 			module.PackageInfoPath = packageInfoPath;

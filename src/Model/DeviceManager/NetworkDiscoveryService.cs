@@ -41,6 +41,11 @@ namespace Install.Model.DeviceManager
         /// </summary>
         private static CancellationToken CancelTokenSource { get; set; }
 
+        /// <summary>
+        /// Taken by each timer tick and by the finished search, so no tick writes over 100
+        /// </summary>
+        private static readonly object ProgressLock = new object();
+
         #endregion
 
         /// <summary>
@@ -359,7 +364,11 @@ namespace Install.Model.DeviceManager
                 NativeMethods.FindDeviceMultiMethods(out listPrinterInfo, sSysOIdList, sSysOIdList.Length, communityName);
                 listSearchResults.AddRange(GetListPrinterInfo(listPrinterInfo));
                 // Set before the timer stops, so a late tick sees 100 and leaves it there.
-                DiscoveryServiceFactory.Create().Progress = 100;
+                lock (ProgressLock)
+                {
+                    DiscoveryServiceFactory.Create().Progress = 100;
+                }
+
                 timer.Stop();
                 // The short pause keeps the full bar visible before results are shown.
                 await Task.Delay(100).ConfigureAwait(false);
@@ -376,12 +385,14 @@ namespace Install.Model.DeviceManager
         /// <param name="e">time count</param>
         private static void Timer_Tick(object sender, ElapsedEventArgs e)
         {
-            // Read and write are separate steps, so overlapping ticks can both add 1 from the same
-            // value.
-            int temp = DiscoveryServiceFactory.Create().Progress;
-            if (temp < ProgressBarTemporaryMax)
+            // Read and write are one step under the lock, so overlapping ticks each add 1.
+            lock (ProgressLock)
             {
-                DiscoveryServiceFactory.Create().Progress = temp + 1;
+                int temp = DiscoveryServiceFactory.Create().Progress;
+                if (temp < ProgressBarTemporaryMax)
+                {
+                    DiscoveryServiceFactory.Create().Progress = temp + 1;
+                }
             }
         }
 

@@ -71,6 +71,7 @@ namespace Install.Model.ModuleManager
         public async Task RetryInstallAsync()
         {
             Logger.WriteDebugging(Common.Def.START);
+            cancelTokenSource.Dispose();
             cancelTokenSource = new CancellationTokenSource();
             var downloadTask = this.RetryDownload();
             var installTask = this.RetryInstall();
@@ -153,12 +154,11 @@ namespace Install.Model.ModuleManager
         /// <returns>Task<int></returns>
         private async Task CheckReInstallAsync(ModuleConfig modul)
         {
-            // Uses whatever result type was last assigned to the factory, which is the last module
-            // of the first install pass.
+            // Set before Create because the factory reads this static value, as in InstallAsync.
+            InstallerFactory.InstallResultType = modul.Installinfo.ResultType;
             IInstaller installer = InstallerFactory.Create();
-            // Spins on the CPU until the download side moves the module to a state that can be
-            // installed; NotInstalledS never qualifies, so a module that reaches it here loops
-            // forever.
+            // Spins on the CPU until the download side moves the module to a final download
+            // state.
             while (!IsCanInStall(modul.InstallStatus))
             { }
 
@@ -172,6 +172,7 @@ namespace Install.Model.ModuleManager
                 else
                 {
                     await installer.InstallPackageAsync(modul, this.listLocalPrinter).ConfigureAwait(false);
+                    this.ExitCode = installer.GetExitCodeInstall();
                 }
             }
         }
@@ -202,9 +203,8 @@ namespace Install.Model.ModuleManager
                 case InstallStatus.NotInstalled:
                 case InstallStatus.InstallError:
                 case InstallStatus.RestartRequired:
-                    return true;
                 case InstallStatus.NotInstalledS:
-                    return false;
+                    return true;
                 default:
                     return false;
             }
@@ -216,11 +216,16 @@ namespace Install.Model.ModuleManager
         /// <returns>Task string</returns>
         private async Task RetryDownload()
         {
+            // Only failed or cancelled downloads are fetched again. They are marked Downloading
+            // before the first await, so the install loop waits for their new download.
+            foreach (ModuleConfig modul in this.lstModule.Where(x => x.InstallStatus == InstallStatus.DownloadError || x.InstallStatus == InstallStatus.NotInstalled))
+            {
+                modul.InstallStatus = InstallStatus.Downloading;
+            }
+
             foreach (ModuleConfig modul in this.lstModule)
             {
-                // Only failed or cancelled downloads are fetched again; the install loop waits on
-                // their status change.
-                if (modul.InstallStatus == InstallStatus.DownloadError || modul.InstallStatus == InstallStatus.NotInstalled)
+                if (modul.InstallStatus == InstallStatus.Downloading)
                 {
                     await getPackagePath.PackageDownloadAsync(modul, cancelTokenSource.Token).ConfigureAwait(false);
                 }

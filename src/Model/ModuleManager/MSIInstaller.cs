@@ -167,11 +167,17 @@ namespace Install.Model.ModuleManager
 
             var process = new System.Diagnostics.Process();
             int exitCode;
-            SetProcessToDefineExitCode(cmdGenerator, ref process, out exitCode);
+            try
+            {
+                SetProcessToDefineExitCode(cmdGenerator, ref process, out exitCode);
+            }
+            finally
+            {
+                // Released also when the installer cannot be started.
+                process.Dispose();
+            }
 
             Logger.WriteDebugging("ExitCode : {0}", exitCode);
-
-            process.Dispose();
             Logger.WriteDebugging(Common.Def.END);
 
             return exitCode;
@@ -237,7 +243,7 @@ namespace Install.Model.ModuleManager
                     Logger.WriteUserInfo("{0}{1} / v{2} {3}({4})", software.ModuleName, Utilities.GetPortModuleWithUserlog(software), software.Installinfo.Version, msg, exitCode);
                     SetSoftWareStatus(software, InstallStatus.InstalledError, Resources.UI_INSTALL_PROGRESS_STATUS_UNABLE);
                     Logger.WriteGASendEvent(hitCategory, string.Format(System.Globalization.CultureInfo.CurrentCulture, "Fail Install({0})", exitCode), exitCode.ToString(System.Globalization.CultureInfo.CurrentCulture));
-                    Logger.WriteGASendEvent("ExceptionError", "SETUP {0}" + exitCode.ToString(), "SETUP {0}" + exitCode.ToString());
+                    Logger.WriteGASendEvent("ExceptionError", hitDescription, hitDescription);
                     Logger.WriteDebugging(hitDescription);
 
                     break;
@@ -248,7 +254,7 @@ namespace Install.Model.ModuleManager
                     Logger.WriteUserInfo("{0}{1} / v{2} {3}({4})", software.ModuleName, Utilities.GetPortModuleWithUserlog(software), software.Installinfo.Version, Resources.LOG_INSTALL_FAIL, exitCode);
                     SetSoftWareStatus(software, InstallStatus.InstallError, Resources.UI_INSTALL_PROGRESS_STATUS_FAIL);
                     Logger.WriteGASendEvent(hitCategory, string.Format(System.Globalization.CultureInfo.CurrentCulture, "Fail Install({0})", exitCode), exitCode.ToString(System.Globalization.CultureInfo.CurrentCulture));
-                    Logger.WriteGASendEvent("ExceptionError", "SETUP {0}" + exitCode.ToString(), "SETUP {0}" + exitCode.ToString());
+                    Logger.WriteGASendEvent("ExceptionError", hitDescription, hitDescription);
                     Logger.WriteDebugging(hitDescription);
                     break;
             }

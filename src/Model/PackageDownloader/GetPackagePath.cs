@@ -103,7 +103,7 @@ namespace Install.Model.PackageDownloader
 
             if (software.Type == Constants.ModuleConfigDriver)
             {
-                Logger.WriteInfo("{0}/{1}/{2}/{3} - {4}",
+                Logger.WriteInfo("{0}/{1}/{2}/{3}/{4} - {5}",
                              software.PrinterName,
                              Utilities.GetPortModule(software),
                              software.ModuleName, software.DriverName, software.Installinfo.Version, Resources.LOG_DOWNLOAD_SUCCESS);
