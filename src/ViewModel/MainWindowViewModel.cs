@@ -710,7 +710,8 @@ namespace Install.ViewModel
 
                         // This runs on the UI thread only because
                         // CanNexttoPageInstallContentScreen contains no await; adding one before
-                        // here would need to resume on the UI thread as the select-printer branch does.
+                        // here would need to resume on the UI thread as the select-printer
+                        // branch does.
                         SwitchPages.MWindow.btnNext.Focus();
                         break;
                     case PageArea.PageInstallContent:

@@ -375,8 +375,7 @@ namespace Install.ViewModel
             // An unsupported server version closes the main window here; the progress closes as
             // above (it refuses to close while AutoEventCancel is set), and no printer search or
             // analytics event runs.
-            this.SearchPrinterShowMessage();
-            if (!this.ExecuteConditionChecker.EqualsSupportVersion(this.ExecuteConditionChecker.ServerIFVersion))
+            if (!this.SearchPrinterShowMessage())
             {
                 this.CloseProgressWhenFinish();
                 return;
@@ -431,7 +430,7 @@ namespace Install.ViewModel
             }
         } // end SearchPrinterWriteLogGA
 
-        private void SearchPrinterShowMessage()
+        private bool SearchPrinterShowMessage()
         {
             if (!this.ExecuteConditionChecker.EqualsSupportVersion(this.ExecuteConditionChecker.ServerIFVersion))
             {
@@ -449,7 +448,10 @@ namespace Install.ViewModel
                     MWindow.ViewModel.IsFinishSetup = true;
                     MWindow.Close();
                 }));
+                return false;
             }
+
+            return true;
         }
     }
 }
