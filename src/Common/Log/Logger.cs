@@ -160,7 +160,7 @@ namespace Install.Common.Log
         /// <param name="label">Label of the event</param>
         public static void WriteGASendEvent(string category, string action, string label)
         {
-            WriteGASendEvent(category, action, label, GAcontants.GANUMBER);
+            WriteGASendEvent(category, action, label, GAConstants.GANUMBER);
         }
 
         /// <summary>

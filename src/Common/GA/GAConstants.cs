@@ -5,7 +5,7 @@ namespace Install.Common.GA
     /// <summary>
     /// Google Analytics includes constant
     /// </summary>
-    internal static class GAcontants
+    internal static class GAConstants
     {
         /// <summary>
         /// Include ViewName word
