@@ -15,7 +15,7 @@ namespace Install.Common.Log
             // Only GALog.log under GAMode 1 may be redirected to the configured GALog folder; all
             // other logs go to local application data.
             if (Properties.Settings.Default.GAMode == 1 &&
-                !string.IsNullOrEmpty(initdata) && initdata.Equals("GALog.log", StringComparison.OrdinalIgnoreCase))
+                !string.IsNullOrEmpty(initdata) && initdata.Equals(Logger.GALogFile, StringComparison.OrdinalIgnoreCase))
             {
                 var logFolder = Properties.Settings.Default.GALog;
 
