@@ -71,7 +71,7 @@ namespace Install.Common
         private static Window OpenPopup(Window window)
         {
             var previousPopup = CurrentPopup;
-            Window owner = previousPopup ?? (Window)MWindow;
+            Window owner = previousPopup ?? MWindow;
             if (owner != null && owner != window && PresentationSource.FromVisual(owner) != null)
             {
                 window.Owner = owner;
