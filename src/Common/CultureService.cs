@@ -15,7 +15,7 @@ namespace Install.Common
         /// </summary>
         private static CultureService current = new CultureService();
 
-        private static readonly ReadOnlyCollection<string> rtoLLangs =
+        private static readonly ReadOnlyCollection<string> rightToLeftLanguages =
             new ReadOnlyCollection<string>(new List<string> { "ar", "he" });
 
         private CultureInfo cultureInfo;
@@ -63,13 +63,13 @@ namespace Install.Common
             // Uses the first two letters of the culture name, so "ar-SA" becomes "ar"; a name
             // shorter than two characters throws.
             var culture = CurrentCulture.Culture.Substring(0, 2);
-            foreach (var cu in rtoLLangs)
+            foreach (var language in rightToLeftLanguages)
             {
-                var dllPath = string.Format(CultureInfo.InvariantCulture, Constants.ResourcePath, AppDomain.CurrentDomain.BaseDirectory, cu);
+                var dllPath = string.Format(CultureInfo.InvariantCulture, Constants.ResourcePath, AppDomain.CurrentDomain.BaseDirectory, language);
 
                 // Right-to-left is chosen only when the language is Arabic or Hebrew and its
                 // satellite resource file exists, so a missing translation stays left-to-right.
-                if (culture == cu && File.Exists(dllPath))
+                if (culture == language && File.Exists(dllPath))
                 {
                     return FlowDirection.RightToLeft;
                 }
