@@ -16,12 +16,12 @@ namespace Install.Common
             // are left out of the result.
             var softwareModules = modules.Where((x) => x.Type == "Software");
             var driverModules = modules.Where((x) => x.Type == Constants.ModuleConfigDriver);
-            var sortedSofwareModules = softwareModules.OrderBy((x) => x.ModuleName).ToList();
+            var sortedSoftwareModules = softwareModules.OrderBy((x) => x.ModuleName).ToList();
             var sortedDriverModules = Sort.SortDriverModules(driverModules);
 
             // Drivers always come before software in the result, and software is ordered by module
             // name.
-            sortedDriverModules.AddRange(sortedSofwareModules);
+            sortedDriverModules.AddRange(sortedSoftwareModules);
             Collection<ModuleConfig> sortedModuleConfigs = new Collection<ModuleConfig>(sortedDriverModules);
             return sortedModuleConfigs;
         }
@@ -73,7 +73,7 @@ namespace Install.Common
 
         public static List<ModuleConfig> SortDriverModules(IEnumerable<ModuleConfig> driverModules)
         {
-            var pdlCompartor = new PDLComparator();
+            var pdlComparator = new PDLComparator();
             List<ModuleConfig> sortedDriverModules = new List<ModuleConfig>();
 
             // Printer names are in ascending order and each group's modules are appended in turn,
@@ -85,7 +85,7 @@ namespace Install.Common
                 // Sort PDL.
                 foreach (var driverGroup in driverModuleGroups)
                 {
-                    sortedDriverModules = SubStoredDriverModules(sortedDriverModules, driverGroup, pdlCompartor);
+                    sortedDriverModules = SubStoredDriverModules(sortedDriverModules, driverGroup, pdlComparator);
                 }
 
                 return sortedDriverModules;
@@ -107,8 +107,8 @@ namespace Install.Common
             }
 
             // Sort Port.
-            var driverPortgroups = driverGroup.GroupBy(x => x.ConnectionStr).OrderBy(x => x.Key);
-            foreach (var driverPortGroup in driverPortgroups)
+            var driverPortGroups = driverGroup.GroupBy(x => x.ConnectionStr).OrderBy(x => x.Key);
+            foreach (var driverPortGroup in driverPortGroups)
             {
                 // Sort Drivers has same Module and PDL.
                 var driverPDLSorted = driverPortGroup.OrderByDescending(x => GetPDLFromInstallOption(x.Installinfo.Command), comparator);
