@@ -22,8 +22,7 @@ namespace Install.Common
             // Drivers always come before software in the result, and software is ordered by module
             // name.
             sortedDriverModules.AddRange(sortedSoftwareModules);
-            Collection<ModuleConfig> sortedModuleConfigs = new Collection<ModuleConfig>(sortedDriverModules);
-            return sortedModuleConfigs;
+            return new Collection<ModuleConfig>(sortedDriverModules);
         }
 
         /// <summary>
@@ -131,8 +130,7 @@ namespace Install.Common
                 // sort leaves them.
                 if (x == null || y == null)
                 {
-                    compareVal = 0;
-                    return compareVal;
+                    return 0;
                 }
 
                 DriverPDL xPdl = this.ConvertToDriverPDL(x, out int xFontVal);
