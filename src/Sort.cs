@@ -106,40 +106,40 @@ namespace Install
       }
     }
 
-    private int GetFontValueFromPDL(string str, string pdlPrefix)
+    private int GetFontValueFromPDL(string pdlName, string pdlPrefix)
     {
       Logger.WriteDebugging("START");
       // Takes the first run of digits right after the prefix, so "PS_H12" gives 12.
       var pdlPattern = pdlPrefix + @"(\d+)"; 
-      if (System.Text.RegularExpressions.Regex.IsMatch(str, pdlPattern))
+      if (System.Text.RegularExpressions.Regex.IsMatch(pdlName, pdlPattern))
       {
-        return Convert.ToInt32(System.Text.RegularExpressions.Regex.Match(str, pdlPattern).Groups[1].Value, CultureInfo.CurrentCulture.NumberFormat);
+        return Convert.ToInt32(System.Text.RegularExpressions.Regex.Match(pdlName, pdlPattern).Groups[1].Value, CultureInfo.CurrentCulture.NumberFormat);
       }
-      Logger.WriteDebugging("Not match PDL: {0} # {1} ", str, pdlPrefix);
+      Logger.WriteDebugging("Not match PDL: {0} # {1} ", pdlName, pdlPrefix);
       Logger.WriteDebugging("Value : {0}", -1);
       Logger.WriteDebugging("END");
       return -1;  //Invalid value
 
     }
 
-    private DriverPDL ConvertToDriverPDL(string str, out int fontNum)
+    private DriverPDL ConvertToDriverPDL(string pdlName, out int fontNum)
     {
       DriverPDL pdl;
-      if (str.StartsWith(DriverPDL.PS_H.ToString(), StringComparison.CurrentCulture))
+      if (pdlName.StartsWith(DriverPDL.PS_H.ToString(), StringComparison.CurrentCulture))
       {
         pdl = DriverPDL.PS_H;
-        fontNum = GetFontValueFromPDL(str, pdl.ToString());
+        fontNum = GetFontValueFromPDL(pdlName, pdl.ToString());
       }
-      else if (str.StartsWith(DriverPDL.PS_J.ToString(), StringComparison.CurrentCulture))
+      else if (pdlName.StartsWith(DriverPDL.PS_J.ToString(), StringComparison.CurrentCulture))
       {
         pdl = DriverPDL.PS_J;
-        fontNum = GetFontValueFromPDL(str, pdl.ToString());
+        fontNum = GetFontValueFromPDL(pdlName, pdl.ToString());
       }
       else
       {
         // Names other than the PS_H and PS_J prefixes must match an enum member exactly, or an
         // exception is thrown.
-        pdl = (DriverPDL)Enum.Parse(typeof(DriverPDL), str);
+        pdl = (DriverPDL)Enum.Parse(typeof(DriverPDL), pdlName);
         fontNum = -1;
       }
       return pdl;

@@ -177,45 +177,45 @@ namespace Install.Common
             return xFontVal.CompareTo(yFontVal);
         }
 
-        private int GetFontValueFromPDL(string str, string pdlPrefix)
+        private int GetFontValueFromPDL(string pdlName, string pdlPrefix)
         {
             Logger.WriteDebugging("START");
             // Captures the digits directly after the prefix. "PS_J3123" with prefix "PS_J" gives
             // 3123.
-            var matchStr = pdlPrefix + "(\\d+)";
+            var pdlPattern = pdlPrefix + "(\\d+)";
 
-            if (System.Text.RegularExpressions.Regex.IsMatch(str, matchStr))
+            if (System.Text.RegularExpressions.Regex.IsMatch(pdlName, pdlPattern))
             {
                 return System.Convert.ToInt32(
-                    System.Text.RegularExpressions.Regex.Match(str, matchStr).Groups[1].Value,
+                    System.Text.RegularExpressions.Regex.Match(pdlName, pdlPattern).Groups[1].Value,
                     CultureInfo.CurrentCulture.NumberFormat);
             }
 
-            Logger.WriteDebugging("Not match PDL: {0} # {1} ", str, pdlPrefix);
+            Logger.WriteDebugging("Not match PDL: {0} # {1} ", pdlName, pdlPrefix);
             Logger.WriteDebugging("Value : {0}", -1);
             Logger.WriteDebugging("END");
             return -1;
         }
 
-        private DriverPDL ConvertToDriverPDL(string str, out int fontNum)
+        private DriverPDL ConvertToDriverPDL(string pdlName, out int fontNum)
         {
             DriverPDL pdl;
 
             // PS_H and PS_J are tested as prefixes because their strings carry a trailing font
             // number; other values must match an enum name exactly or Enum.Parse throws.
-            if (str.StartsWith(DriverPDL.PS_H.ToString(), StringComparison.CurrentCulture))
+            if (pdlName.StartsWith(DriverPDL.PS_H.ToString(), StringComparison.CurrentCulture))
             {
                 pdl = DriverPDL.PS_H;
-                fontNum = this.GetFontValueFromPDL(str, pdl.ToString());
+                fontNum = this.GetFontValueFromPDL(pdlName, pdl.ToString());
             }
-            else if (str.StartsWith(DriverPDL.PS_J.ToString(), StringComparison.CurrentCulture))
+            else if (pdlName.StartsWith(DriverPDL.PS_J.ToString(), StringComparison.CurrentCulture))
             {
                 pdl = DriverPDL.PS_J;
-                fontNum = this.GetFontValueFromPDL(str, pdl.ToString());
+                fontNum = this.GetFontValueFromPDL(pdlName, pdl.ToString());
             }
             else
             {
-                pdl = (DriverPDL)Enum.Parse(typeof(DriverPDL), str);
+                pdl = (DriverPDL)Enum.Parse(typeof(DriverPDL), pdlName);
                 fontNum = -1;
             }
 
