@@ -88,12 +88,12 @@ namespace Install
       }
     }
 
-    public static void DeleteFolder(string direction)
+    public static void DeleteFolder(string folderPath)
     {
       Logger.WriteDebugging("START");
       try
       {
-        System.IO.Directory.Delete(direction, true);
+        System.IO.Directory.Delete(folderPath, true);
       }
       catch (Exception e)
       {

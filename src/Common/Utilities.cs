@@ -154,14 +154,14 @@ namespace Install.Common
         /// <summary>
         /// Delete folder process
         /// </summary>
-        /// <param name="direction">File path to delete</param>
-        public static void DeleteFolder(string direction)
+        /// <param name="folderPath">Folder path to delete</param>
+        public static void DeleteFolder(string folderPath)
         {
             Logger.WriteDebugging("START");
             try
             {
                 // Deletes the tree recursively; a missing folder throws, and that is only logged.
-                Directory.Delete(direction, true);
+                Directory.Delete(folderPath, true);
             }
             catch (Exception ex)
             {
