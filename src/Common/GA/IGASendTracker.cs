@@ -14,8 +14,8 @@ namespace Install.Common.GA
         /// <summary>
         /// GATracker manager property sendSet method
         /// </summary>
-        /// <param name="gASet"></param>
-        void SendTrackerManager(GAInformation gASet);
+        /// <param name="gaInformation"></param>
+        void SendTrackerManager(GAInformation gaInformation);
 
         /// <summary>
         /// GASet send of ViewName

@@ -14,8 +14,8 @@ namespace Install.Common.GA
         /// GASet up has been started
         ///
         /// </summary>
-        /// <param name="gASet"></param>
-        void GA_Start(GAInformation gASet);
+        /// <param name="gaInformation"></param>
+        void GA_Start(GAInformation gaInformation);
 
         /// <summary>
         /// GASet send of ViewName
