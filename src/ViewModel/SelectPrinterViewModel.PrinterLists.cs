@@ -44,7 +44,7 @@ namespace Install.ViewModel
         /// <summary>
         /// Gets or sets the command of search printer again
         /// </summary>
-        public ICommand SeachPrinterCommand { get; set; }
+        public ICommand SearchPrinterCommand { get; set; }
 
         /// <summary>
         /// Gets or sets the command of add printer
@@ -109,7 +109,7 @@ namespace Install.ViewModel
             Logger.WriteDebugging(LogMessageConstants.START);
             AddPrinterCommand = new RelayCommand<string>(s => true, s => this.AddPrinter());
             SearchDetailCommand = new RelayCommand<string>(s => true, s => this.SearchDetail());
-            SeachPrinterCommand = new RelayCommand<string>(s => true, s => this.SearchingPrinterAsync(true));
+            SearchPrinterCommand = new RelayCommand<string>(s => true, s => this.SearchingPrinterAsync(true));
             Logger.WriteDebugging(LogMessageConstants.END);
         }
 
