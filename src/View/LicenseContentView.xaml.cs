@@ -187,12 +187,12 @@ namespace Install.View
         /// Clicking the label toggles the bound value; the checkbox follows through the TwoWay
         /// binding and raises its own Checked or Unchecked.
         /// </summary>
-        private void LableEulaAgree_Checked(object sender, MouseButtonEventArgs e)
+        private void LabelEulaAgree_Checked(object sender, MouseButtonEventArgs e)
         {
             licenseContentViewModel.IsCheckEulaAgree = !licenseContentViewModel.IsCheckEulaAgree;
         }
 
-        private void LableServerAgree_Checked(object sender, MouseButtonEventArgs e)
+        private void LabelServerAgree_Checked(object sender, MouseButtonEventArgs e)
         {
             licenseContentViewModel.IsCheckServerIPAgree = !licenseContentViewModel.IsCheckServerIPAgree;
         }

@@ -15,23 +15,23 @@ namespace Install.ViewModel
         /// Read once from application settings when the object is built. Later changes to the
         /// setting are not picked up.
         /// </summary>
-        private string isPrivacyPolicyURL = Settings.Default.PrivacyPolicyURL;
+        private string privacyPolicyURL = Settings.Default.PrivacyPolicyURL;
 
         public LicenseContentViewModel(Grid licensePage, RichTextBox licenseContent)
         {
             this.DisplayControl(licensePage, licenseContent);
         }
 
-        public string IsPrivacyPolicyURL
+        public string PrivacyPolicyURL
         {
             get
             {
-                return this.isPrivacyPolicyURL;
+                return this.privacyPolicyURL;
             }
             set
             {
-                this.isPrivacyPolicyURL = value;
-                this.OnPropertyChanged("IsPrivacyPolicyURL");
+                this.privacyPolicyURL = value;
+                this.OnPropertyChanged("PrivacyPolicyURL");
             }
         }
 
