@@ -50,7 +50,7 @@ namespace Install.View
                     // around it keeps its normal weight.
                     if (item is Hyperlink)
                     {
-                        item.FontWeight = FontWeight.FromOpenTypeWeight(700);
+                        item.FontWeight = FontWeights.Bold;
                     }
                 }
                 referReadme.Inlines.AddRange(listInlines);
@@ -98,7 +98,7 @@ namespace Install.View
             if (((int)(e.VerticalOffset + licenseContent.ViewportHeight)) >= (int)licenseContent.ExtentHeight)
             {
                 isScrollEnd = true;
-                (this.licenseContentViewModel as LicenseContentViewModel).IsEnableGA = true;
+                this.licenseContentViewModel.IsEnableGA = true;
                 // The handler is invoked with null sender and args, so it must not depend on them.
                 eventEnableButtonNext?.Invoke(null, null);
             }
@@ -106,7 +106,7 @@ namespace Install.View
 
         private void CheckboxEulaSendInfo_Checked(object sender, RoutedEventArgs e)
         {
-            Handle(sender as CheckBox);
+            UpdateIsEnableGA(sender as CheckBox);
             // Next is enabled only when both agreements are checked, whichever of the three
             // checkboxes raised the event.
             if (licenseContentViewModel != null && licenseContentViewModel.IsCheckEulaAgree && licenseContentViewModel.IsCheckServerIPAgree)
@@ -118,7 +118,7 @@ namespace Install.View
 
         private void CheckboxEulaSendInfo_Unchecked(object sender, RoutedEventArgs e)
         {
-            Handle(sender as CheckBox);
+            UpdateIsEnableGA(sender as CheckBox);
             // Next is disabled only while both agreement rows are visible; if either is hidden,
             // unchecking leaves Next as it is.
             if (licenseContentViewModel != null && licenseContentViewModel.IsDisplayEulaAgree == Visibility.Visible && licenseContentViewModel.IsDisplayServerIPAgree == Visibility.Visible)
@@ -159,7 +159,7 @@ namespace Install.View
             e.Handled = true;
         }
 
-        private void Handle(CheckBox checkBox)
+        private void UpdateIsEnableGA(CheckBox checkBox)
         {
             // The second assignment overwrites the first, so IsEnableGA always ends as the view
             // model's IsCheckGA.
@@ -225,11 +225,11 @@ namespace Install.View
                 link.MouseLeave += new MouseEventHandler(HyperLink_MouseLeave);
 
                 listInlines.Add(link);
-                var marginPosition = pos + linkText.Length;
+                var linkEnd = pos + linkText.Length;
                 // No trailing Run is added when the link text ends the sentence.
-                if (baseText.Length - marginPosition > 0)
+                if (baseText.Length - linkEnd > 0)
                 {
-                    var textAfter = new Run(baseText.Substring(marginPosition));
+                    var textAfter = new Run(baseText.Substring(linkEnd));
                     listInlines.Add(textAfter);
                 }
                 return listInlines;
@@ -238,8 +238,8 @@ namespace Install.View
             {
                 Common.Log.Logger.WriteError(ex, false);
                 // On failure the whole text is shown as plain text with no link.
-                var baseTextDemain = !string.IsNullOrEmpty(baseText) ? baseText : string.Empty;
-                listInlines.Add(new Run(baseTextDemain));
+                var baseTextOrEmpty = !string.IsNullOrEmpty(baseText) ? baseText : string.Empty;
+                listInlines.Add(new Run(baseTextOrEmpty));
                 return listInlines;
             }
         }
