@@ -33,7 +33,7 @@ namespace Install.ViewModel
         private bool isButtonNextEnable;
         private LicenseContentView licenseContentView;
         private List<string> listMenuContext;
-        private readonly GASetting gAsetting = new GASetting();
+        private readonly GASetting gaSetting = new GASetting();
         readonly SelectPrinterView selectPrinterView = new SelectPrinterView("SELECT_PRINTER");
         private SelectFuncView selectFuncView;
         private InstallationStatusView installationStatusView;
@@ -302,7 +302,7 @@ namespace Install.ViewModel
                     FinishPage(index);
                     break;
                 case "FinisherAhead":
-                    FinisherHead(index);
+                    FinisherAhead(index);
                     break;
             }
         }
@@ -380,7 +380,7 @@ namespace Install.ViewModel
             }
         }
 
-        private void FinisherHead(int index)
+        private void FinisherAhead(int index)
         {
             Uri imagePathVertical = new Uri("pack://application:,,,/Install;component/Resource/Image/InstallState_Vertical_Normal.png");
             if (WizardPage[index] == null)
@@ -752,10 +752,10 @@ namespace Install.ViewModel
             selectPrinterView.Loaded += selectPrinterView.SelectPrinterView_Loaded;
             // Analytics are switched off first and on again only when the licence page's GA option
             // is explicitly true, so a null or false choice leaves them off.
-            gAsetting.UpdateGAInfomation(GAStatus.OFF);
+            gaSetting.UpdateGAInfomation(GAStatus.OFF);
             if (licenseContentView.IsEnableGA == true)
             {
-                gAsetting.UpdateGAInfomation(GAStatus.ON);
+                gaSetting.UpdateGAInfomation(GAStatus.ON);
             }
             SwitchPages.NavigatePage(selectPrinterView);
             SwitchPages.MWindow.btnNext.Focus();
