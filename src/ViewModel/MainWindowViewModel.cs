@@ -210,7 +210,6 @@ namespace Install.ViewModel
         {
             Logger.WriteDebugging("START");
 
-            Page pageTemp = new Page();
             // Before the function page has been built there is nothing to check, so moving forward
             // is refused.
             if (selectFuncView == null)
@@ -221,7 +220,7 @@ namespace Install.ViewModel
 
             // The GA event is sent on every Next attempt from this page, including refused ones,
             // after the check has run.
-            bool result = CheckCanNexttoPageInstall(pageTemp);
+            bool result = CheckCanNexttoPageInstall();
             string selectOptionChangeInstall = selectFuncView.ViewModel.IsChangeCheckBox ? "Change" : "Default";
             Logger.WriteGASendEvent("SelectFunction", selectOptionChangeInstall, selectFuncView.ViewModel.IsOpenConfirmDriver.ToString(), 1L);
             Logger.WriteDebugging("Check value : {0}", result);
@@ -562,7 +561,7 @@ namespace Install.ViewModel
             return bitmap;
         }
 
-        private bool CheckCanNexttoPageInstall(Page pageTemp)
+        private bool CheckCanNexttoPageInstall()
         {
             //  Check is check any Printer dont select any function
             // if not any function warning message
@@ -583,22 +582,21 @@ namespace Install.ViewModel
             else if (!selectFuncView.ViewModel.IsDriverSelectFunc(listDriveUncheckIdPrinter))
             {
                 // Confirm Message when any printer don't have any function
-                result = UncheckedPrinter(pageTemp, listDriveUncheckIdPrinter);
+                result = UncheckedPrinter(listDriveUncheckIdPrinter);
             }
             else
             {
                 // Next to page install Cotent if all printer have any function 
-                NextToPage(pageTemp);
+                NextToPage();
             }
             return result;
         }
         
-        private void NextToPage(Page pageTemp)
+        private void NextToPage()
         {
             ContentNextButton = Resources.UI_INSTALL_CONTENT_NEXT;
             confirmInstallation = new ConfirmInstallationView(selectFuncView.ViewModel.DriverCollection, "INSTALL_CONTENT");
-            pageTemp = confirmInstallation;
-            SwitchPages.NavigatePage(pageTemp);
+            SwitchPages.NavigatePage(confirmInstallation);
             IsButtonBackVisible = true;
 
         }
@@ -900,7 +898,7 @@ namespace Install.ViewModel
         }
         #endregion
         #region Confirm Unchecked Printer
-        private bool UncheckedPrinter(Page pageTemp,List<string> listUncheckPrinter)
+        private bool UncheckedPrinter(List<string> listUncheckPrinter)
         {
             string sUncheckedPrinter = string.Empty;
             foreach (var uncheckPrinter in listUncheckPrinter)
@@ -916,7 +914,7 @@ namespace Install.ViewModel
                     MessageContent = Resources.MSG_ALL_PRINTER_HAS_NO_FUNC + Environment.NewLine +
                                      sUncheckedPrinter.Trim(Constants.NewLine)
                 });
-                return ConfirmUnCheckPrinter(result,pageTemp);
+                return ConfirmUnCheckPrinter(result);
             }
             catch (InvalidOperationException ex)
             {
@@ -926,7 +924,7 @@ namespace Install.ViewModel
             }
         }
 
-        private bool ConfirmUnCheckPrinter(bool? result,Page pageTemp)
+        private bool ConfirmUnCheckPrinter(bool? result)
         {
             // A null result, for example a dialog closed without a choice, counts as No and keeps
             // the user on the function page.
@@ -934,8 +932,7 @@ namespace Install.ViewModel
             {
                 ContentNextButton = Resources.UI_INSTALL_CONTENT_NEXT;
                 confirmInstallation = new ConfirmInstallationView(selectFuncView.ViewModel.DriverCollection, "INSTALL_CONTENT");
-                pageTemp = confirmInstallation;
-                SwitchPages.NavigatePage(pageTemp);
+                SwitchPages.NavigatePage(confirmInstallation);
                 IsButtonBackVisible = true;
             }
             else
