@@ -63,7 +63,7 @@ namespace Install.ViewModel
             this.installManager = new InstallManager(this.ListModule);
 
             this.FinalInstallDescription = Resources.UI_INSTALL_PROGRESS_TITLE;
-            this.DefineCommnad();
+            this.DefineCommand();
             this.CreateLogInstallFolder();
             Logger.WriteDebugging("END");
         }
@@ -78,17 +78,17 @@ namespace Install.ViewModel
 
 
         #region Properties
-        private Visibility isVisible = Visibility.Collapsed;
+        private Visibility isVisibleError = Visibility.Collapsed;
         public Visibility IsVisibleError
         {
             get
             {
-                return this.isVisible;
+                return this.isVisibleError;
             }
 
             set
             {
-                this.isVisible = value;
+                this.isVisibleError = value;
                 this.OnPropertyChanged("IsVisibleError");
             }
         }
@@ -341,7 +341,7 @@ namespace Install.ViewModel
             this.IsCancelBtnEnable = false;
             AutoEventCancel.Reset();
             this.isSetCancel = false;
-            this.ShowMesssageConfirm();
+            this.ShowMessageConfirm();
             this.CancelProgress();
             // isSetCancel is true again before the signal, so SetStateInstall either skips the wait
             // or takes this signal; a signal left unused is cleared at the next click.
@@ -418,7 +418,7 @@ namespace Install.ViewModel
             }
         }
 
-        private void DefineCommnad()
+        private void DefineCommand()
         {
 
             this.RetryCommand = new RelayCommand<string>(
@@ -876,7 +876,7 @@ namespace Install.ViewModel
             }
         }
 
-        private void ShowMesssageConfirm()
+        private void ShowMessageConfirm()
         {
             bool? result = ConfirmMessageUtils.ShowConfirmMessageEx(new ConfirmMessageSettings()
             {
