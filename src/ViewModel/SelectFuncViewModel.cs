@@ -49,7 +49,7 @@ namespace Install.ViewModel
             // Otherwise every module keeps the visibility and selection flags it arrived with.
             if (modelList != null && moduleDrivers != null)
             {
-                ConfirnCategoryInModules(ref moduleDrivers, modelList);
+                ConfirmCategoryInModules(ref moduleDrivers, modelList);
             }
 
             // This is null when moduleDrivers is null or empty. Members that read DriverCollection
@@ -61,8 +61,8 @@ namespace Install.ViewModel
             this.DeclareCommand();
         }
 
-        // Confirn Category in modules
-        private void ConfirnCategoryInModules(ref Collection<ModuleDriverSWListener> moduleDrivers, Collection<DeviceModelInfo> modelList)
+        // Confirm Category in modules
+        private void ConfirmCategoryInModules(ref Collection<ModuleDriverSWListener> moduleDrivers, Collection<DeviceModelInfo> modelList)
         {
             foreach (var module in moduleDrivers)
             {
@@ -84,14 +84,14 @@ namespace Install.ViewModel
             // Category flags include it.
             if (model != null)
             {
-                module.IsPrintVisible = this.ConfirmCateoryToModules(model, ModuleCategories.Print);
-                module.IsTypeDriverPrint = this.ConfirmCateoryToModules(model, ModuleCategories.Print);
+                module.IsPrintVisible = this.ConfirmCategoryToModules(model, ModuleCategories.Print);
+                module.IsTypeDriverPrint = this.ConfirmCategoryToModules(model, ModuleCategories.Print);
 
-                module.IsFaxVisible = this.ConfirmCateoryToModules(model, ModuleCategories.Fax);
-                module.IsTypeDriverFax = this.ConfirmCateoryToModules(model, ModuleCategories.Fax);
+                module.IsFaxVisible = this.ConfirmCategoryToModules(model, ModuleCategories.Fax);
+                module.IsTypeDriverFax = this.ConfirmCategoryToModules(model, ModuleCategories.Fax);
 
-                module.IsScanVisible = this.ConfirmCateoryToModules(model, ModuleCategories.Scan);
-                module.IsTypeDriverScan = this.ConfirmCateoryToModules(model, ModuleCategories.Scan);
+                module.IsScanVisible = this.ConfirmCategoryToModules(model, ModuleCategories.Scan);
+                module.IsTypeDriverScan = this.ConfirmCategoryToModules(model, ModuleCategories.Scan);
             }
             else
             {
@@ -103,8 +103,8 @@ namespace Install.ViewModel
             }
         }
 
-        // Confirn caterogy to modules
-        private bool ConfirmCateoryToModules(DeviceModelInfo model, ModuleCategories categories)
+        // Confirm category to modules
+        private bool ConfirmCategoryToModules(DeviceModelInfo model, ModuleCategories categories)
         {
             // This tests whether any bit is shared. For example, a model whose Category is Print |
             // Scan gives true for Print and Scan and false for Fax.
@@ -372,13 +372,13 @@ namespace Install.ViewModel
         private void DeclareCommand()
         {
             // The button is enabled only while a row is selected. The string parameter is ignored.
-            ConfirmSWListTitleCommand = new RelayCommand<string>(s => this.CanClickButton(), s => this.ComfirmDriveSW());    
+            ConfirmSWListTitleCommand = new RelayCommand<string>(s => this.CanClickButton(), s => this.ConfirmDriverSW());    
         }
 
         /// <summary>
         /// Confirm driver SW
         /// </summary>
-        private void ComfirmDriveSW()
+        private void ConfirmDriverSW()
         {
             Logger.WriteDebugging(LogMessageConstants.START);
             IsOpenConfirmDriver = true;
@@ -388,14 +388,14 @@ namespace Install.ViewModel
             // Categories hidden for this model are cleared, so they never reach the dialog as
             // selected.
             this.SetTypeDriver(ref driverSW);
-            ConfirmDriverSWView formAdd = new ConfirmDriverSWView(driverSW, "DRIVER_ADD");
-            SwitchPages.ShowWindowDialog(formAdd);
+            ConfirmDriverSWView confirmDriverView = new ConfirmDriverSWView(driverSW, "DRIVER_ADD");
+            SwitchPages.ShowWindowDialog(confirmDriverView);
 
             // Cancelling leaves the collection entry untouched.
-            if (formAdd.ViewModel.IsClickOK)
+            if (confirmDriverView.ViewModel.IsClickOK)
             {
                 this.SetTypeDriver(ref driverSW);
-                this.SetCurrentDriver(formAdd.ViewModel.ModuleDriverSW);               
+                this.SetCurrentDriver(confirmDriverView.ViewModel.ModuleDriverSW);               
             }
 
             // Duplex support is recomputed after every dialog, whether the user confirmed or
@@ -432,13 +432,13 @@ namespace Install.ViewModel
         {
             // SelectedDriverSW must be an element of DriverCollection. IndexOf returns -1
             // otherwise, and the indexer then throws ArgumentOutOfRangeException.
-            var currentDrier = this.DriverCollection[this.DriverCollection.IndexOf(this.SelectedDriverSW)];
-            currentDrier.IsTypeDriverFax = selectedDriver.IsTypeDriverFax;
-            currentDrier.IsTypeDriverPrint = selectedDriver.IsTypeDriverPrint;
-            currentDrier.IsTypeDriverScan = selectedDriver.IsTypeDriverScan;
+            var currentDriver = this.DriverCollection[this.DriverCollection.IndexOf(this.SelectedDriverSW)];
+            currentDriver.IsTypeDriverFax = selectedDriver.IsTypeDriverFax;
+            currentDriver.IsTypeDriverPrint = selectedDriver.IsTypeDriverPrint;
+            currentDriver.IsTypeDriverScan = selectedDriver.IsTypeDriverScan;
             // The module list is replaced with the dialog's list, not merged into the existing
             // one.
-            currentDrier.ModuleConfigList = selectedDriver.ModuleConfigList;
+            currentDriver.ModuleConfigList = selectedDriver.ModuleConfigList;
         }
 
         /// <summary>
