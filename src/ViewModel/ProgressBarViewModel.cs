@@ -347,8 +347,7 @@ namespace Install.ViewModel
             this.DiscoveryService.Progress = 0;
             // ConfigureAwait(true) resumes on the captured context before PrinterSearch is
             // assigned.
-            var _printerdetailSearch = await this.DiscoveryService.DiscoveryAsync(true, this.cancellationSource.Token).ConfigureAwait(true);
-            this.PrinterSearch = _printerdetailSearch;
+            this.PrinterSearch = await this.DiscoveryService.DiscoveryAsync(true, this.cancellationSource.Token).ConfigureAwait(true);
             // Close progress when finish
             this.CloseProgressWhenFinish();
             this.SearchPrinterWriteLogGA();
@@ -382,8 +381,7 @@ namespace Install.ViewModel
             }
 
             this.DiscoveryService.Progress = 0;
-            var printerSearch = await this.DiscoveryService.DiscoveryAsync(false, this.cancellationSource.Token).ConfigureAwait(true);
-            this.PrinterSearch = printerSearch;
+            this.PrinterSearch = await this.DiscoveryService.DiscoveryAsync(false, this.cancellationSource.Token).ConfigureAwait(true);
             // Close progress when finish
             this.CloseProgressWhenFinish();
             // Write log GA
