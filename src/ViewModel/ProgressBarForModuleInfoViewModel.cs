@@ -193,7 +193,7 @@ namespace Install.ViewModel
                 {
                     // Must run before GetListModuleDriverSW, because that method closes the view
                     // as its last step.
-                    await WasteTwoSecondPerPrinterAsync().ConfigureAwait(false);
+                    await ShowDummyProgressAsync().ConfigureAwait(false);
                     GetListModuleDriverSW(moduleDrivers, printerCollection);
                 }
             }
@@ -203,14 +203,14 @@ namespace Install.ViewModel
         /// This function uses task.delay to show progress when dummy mode
         /// </summary>
         /// <returns>Task</returns>
-        private async Task WasteTwoSecondPerPrinterAsync()
+        private async Task ShowDummyProgressAsync()
         {
             Logger.WriteDebugging("moduleconfigList : {0}", this.ConfigurateModule.ModuleConfigList.Count);
             // Outside dummy mode this adds no delay; progress comes from GetModuleConfigAsync
             // alone.
             if (ConfigurateModuleFactory.IsDummyMode)
             {
-                await this.WasteTwoSecondPerPrinterForDummyAsync().ConfigureAwait(false);
+                await this.StepDummyProgressAsync().ConfigureAwait(false);
             }
         }
 
@@ -218,7 +218,7 @@ namespace Install.ViewModel
         /// This function steps the progress with a delay when dummy
         /// </summary>
         /// <returns>Task</returns>
-        private async Task WasteTwoSecondPerPrinterForDummyAsync()
+        private async Task StepDummyProgressAsync()
         {
             // The bound is inclusive, so the bar ends at exactly PROGRESS_MAX. For example, a
             // PROGRESS_MAX of 100 gives 101 steps of at least 10 ms each, about one second in
@@ -262,8 +262,7 @@ namespace Install.ViewModel
                 {
                     this.ReplaceModuleName(moduleConfigList, printer.Name);
 
-                    var modelname = printer.Name;
-                    var moduleInfoSW = new ModuleDriverSWListener(modelname, printer.ConnectionType, printer.ConnectionTypeStr, moduleConfigList);
+                    var moduleInfoSW = new ModuleDriverSWListener(printer.Name, printer.ConnectionType, printer.ConnectionTypeStr, moduleConfigList);
                     // A clone is added, so later changes to moduleInfoSW are not visible through
                     // the returned collection.
                     moduleDrivers.Add(moduleInfoSW.Clone());
@@ -287,11 +286,11 @@ namespace Install.ViewModel
         private void ReplaceModuleName(Collection<ModuleConfig> moduleConfigs, string printerName)
         {
             Logger.WriteDebugging("moduleconfigList : {0}", moduleConfigs.Count);
-            foreach (var fileName in moduleConfigs)
+            foreach (var moduleConfig in moduleConfigs)
             {
                 // This rewrites ModuleName on the clones made in AddToModuleConfigList, not on the
                 // entries in ConfigurateModule.ModuleConfigList.
-                fileName.ModuleName = Utilities.ReplaceVerndorNameInModuleName(fileName.ModuleName, printerName);
+                moduleConfig.ModuleName = Utilities.ReplaceVerndorNameInModuleName(moduleConfig.ModuleName, printerName);
             }
         }
 
