@@ -388,12 +388,12 @@ namespace Install.ViewModel
                 this.GeneratedPrinter.Destination = this.SelectedModel.Destination;
                 // The event label has the form "<printer name> /<connection type>", for example
                 // "ModelX /Network".
-                string strModelName = this.GeneratedPrinter.Name + " /" + this.GeneratedPrinter.ConnectionType.ToString();
+                string label = this.GeneratedPrinter.Name + " /" + this.GeneratedPrinter.ConnectionType.ToString();
                 strDecisionState = "Manual/Found";
                 // Two events are sent per outcome: one keyed by the decision state and one keyed
                 // by the raw search text, both with the same label and value 1.
-                Logger.WriteGASendEvent("PrinterSearch", strDecisionState, strModelName, 1);
-                Logger.WriteGASendEvent("PrinterSearch", this.SearchString, strModelName, 1);
+                Logger.WriteGASendEvent("PrinterSearch", strDecisionState, label, 1);
+                Logger.WriteGASendEvent("PrinterSearch", this.SearchString, label, 1);
             }
             else
             {

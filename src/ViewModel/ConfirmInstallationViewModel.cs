@@ -83,9 +83,9 @@ namespace Install.ViewModel
                     config.ModuleName = config.ModuleName.TrimEnd();
                 }
 
-                var user = config.ModuleName + "/" + connection;
+                var label = config.ModuleName + "/" + connection;
                 var decision = config.IsRecommanded ? "Recomanded" : "Deprecation";
-                Logger.WriteGASendEvent(packageName, decision, user, 1);
+                Logger.WriteGASendEvent(packageName, decision, label, 1);
             }
         }
 
@@ -134,8 +134,8 @@ namespace Install.ViewModel
             // Skips a software entry when one with the same name, compared case-insensitively, is
             // already listed; non-software entries are never treated as duplicates here.
             var listModule = ListModuleConfig.Where(a => string.Equals(a.ModuleName, config.ModuleName, StringComparison.OrdinalIgnoreCase) && string.Equals(a.Type, "Software", StringComparison.OrdinalIgnoreCase));
-            var isIsCheckedAndIsListModuleIsZero = (config.IsChecked && (listModule == null || listModule.Count() <= 0));
-            if (isIsCheckedAndIsListModuleIsZero)
+            var isCheckedAndNotListed = (config.IsChecked && (listModule == null || listModule.Count() <= 0));
+            if (isCheckedAndNotListed)
             {
                 // Trims the version in place before adding, so the version used by later steps is
                 // trimmed.
