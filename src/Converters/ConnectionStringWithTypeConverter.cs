@@ -12,20 +12,20 @@ namespace Install.Converters
         /// Software entries show only the name; right-to-left layouts use "name-type" instead of
         /// parentheses, which would mirror badly.
         /// </summary>
-        public string FormatDisplayPrinterName(string values1, string values2, string printerName)
+        public string FormatDisplayPrinterName(string moduleType, string connection, string printerName)
         {
             // for software, driver name only print
-            if (string.Equals(values1, "Software", StringComparison.OrdinalIgnoreCase))
+            if (string.Equals(moduleType, "Software", StringComparison.OrdinalIgnoreCase))
             {
                 return printerName;
             }
 
             if (CultureService.SettingFlowDirection() == FlowDirection.RightToLeft)
             {
-                return printerName + "-" + values2;
+                return printerName + "-" + connection;
             }
               
-            return printerName + " (" + values2 + ")";
+            return printerName + " (" + connection + ")";
         }
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
