@@ -96,8 +96,8 @@ namespace Install.ViewModel
         public void SearchDetail()
         {
             Logger.WriteDebugging(LogMessageConstants.START);
-            SearchDetailView testFrm = new SearchDetailView("SEARCH_DETAILS", this);
-            SwitchPages.ShowWindowDialog(testFrm);
+            SearchDetailView searchDetailView = new SearchDetailView("SEARCH_DETAILS", this);
+            SwitchPages.ShowWindowDialog(searchDetailView);
             Logger.WriteDebugging(LogMessageConstants.END);
         }
 
