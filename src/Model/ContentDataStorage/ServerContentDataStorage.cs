@@ -116,7 +116,7 @@ namespace Install.Model.ContentDataStorage
             // even though there is no result.
             if (printerCollection == null || factory.ModelList == null)
             {
-                ConfigurateModuleFactory.Create().Progress = 100;
+                ConfigurateModuleFactory.Create().Progress = Constants.PROGRESS_MAX;
                 return null;
             }
 
@@ -186,7 +186,7 @@ namespace Install.Model.ContentDataStorage
         /// <returns></returns>
         private Collection<ModuleConfig> FinishLoadModuleConfig()
         {
-            ConfigurateModuleFactory.Create().Progress = 100;
+            ConfigurateModuleFactory.Create().Progress = Constants.PROGRESS_MAX;
             Logger.WriteDebugging("Check value null");
             Logger.WriteDebugging("END");
             return null;
@@ -772,14 +772,14 @@ namespace Install.Model.ContentDataStorage
             // Integer division, so the per-model steps can add up to less than 100 (3 models give
             // 33 each, 99 in total). Progress is only forced to 100 after every model has loaded.
             // The divisor is never zero here because the only caller passes a non-empty list.
-            int percentIncrease = 100 / modelList.Count;
+            int percentIncrease = Constants.PROGRESS_MAX / modelList.Count;
             var moduleconfigList = await this.GetListModuleConfigAsync(modelList, percentIncrease, cancellationToken).ConfigureAwait(false);
             if (moduleconfigList == null)
             {
                 return null;
             }
 
-            ConfigurateModuleFactory.Create().Progress = 100;
+            ConfigurateModuleFactory.Create().Progress = Constants.PROGRESS_MAX;
             Logger.WriteDebugging("END");
             return moduleconfigList;
         }

@@ -119,7 +119,7 @@ namespace Install.Model.DeviceManager
         {
             try
             {
-                for (int i = 0; i <= 100; i++)
+                for (int i = 0; i <= Constants.PROGRESS_MAX; i++)
                 {
                     this.Progress = i;
                     // Progress goes from 0 to 100 in about a second with 10 ms steps; resuming on

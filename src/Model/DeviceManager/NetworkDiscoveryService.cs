@@ -111,7 +111,7 @@ namespace Install.Model.DeviceManager
         /// <returns>list printer found</returns>
         private static async Task<List<Printer>> CheckNumberBroadCastFromAdapterAsync(List<Printer> lstPrinter)
         {
-            DiscoveryServiceFactory.Create().Progress = 100;
+            DiscoveryServiceFactory.Create().Progress = Constants.PROGRESS_MAX;
             await Task.Delay(100).ConfigureAwait(false);
             Logger.WriteDebugging("lstPrinter : {0}", lstPrinter.Count);
             Logger.WriteDebugging("END");
@@ -366,7 +366,7 @@ namespace Install.Model.DeviceManager
                 // Set before the timer stops, so a late tick sees 100 and leaves it there.
                 lock (ProgressLock)
                 {
-                    DiscoveryServiceFactory.Create().Progress = 100;
+                    DiscoveryServiceFactory.Create().Progress = Constants.PROGRESS_MAX;
                 }
 
                 timer.Stop();
