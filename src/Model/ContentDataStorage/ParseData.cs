@@ -30,8 +30,7 @@ namespace Install.Model.ContentDataStorage
 
 			try
 			{
-				NetInstServerIF netInstServerIF = new NetInstServerIF();
-				netInstServerIF = Utilities.ConvertStringXmlToObject<NetInstServerIF>(xmlPath);
+				NetInstServerIF netInstServerIF = Utilities.ConvertStringXmlToObject<NetInstServerIF>(xmlPath);
 				version.Major = netInstServerIF.Major;
 				version.Minor = netInstServerIF.Minor;
 				Logger.WriteDebugging("version : {0}.{1}", version.Major, version.Minor);

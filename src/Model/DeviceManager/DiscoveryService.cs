@@ -141,9 +141,7 @@ namespace Install.Model.DeviceManager
                 return null;
             }
 
-            lstPrinter = await GetPrinterListAsync(cancellationToken).ConfigureAwait(false);
-
-            return lstPrinter;
+            return await GetPrinterListAsync(cancellationToken).ConfigureAwait(false);
         }
 
         /// <summary>

@@ -46,10 +46,8 @@ namespace Install.Model.DeviceManager
             Logger.WriteDebugging("START");
 
             IContentDataStorage datastorage = new DummyContentDataStorage();
-            var dataModelList = await datastorage.LoadTargetList(cancellationtoken, false).ConfigureAwait(false);
-            this.ModelListNotFilter = dataModelList;
-            dataModelList = await datastorage.LoadTargetList(cancellationtoken, true).ConfigureAwait(false);
-            this.ModelList = dataModelList;
+            this.ModelListNotFilter = await datastorage.LoadTargetList(cancellationtoken, false).ConfigureAwait(false);
+            this.ModelList = await datastorage.LoadTargetList(cancellationtoken, true).ConfigureAwait(false);
             Logger.WriteDebugging("END");
         }
 

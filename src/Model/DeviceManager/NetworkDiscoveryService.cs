@@ -355,8 +355,7 @@ namespace Install.Model.DeviceManager
             {
                 // Integer division by 99 ticks, e.g. 5000 ms gives a 50 ms interval, so the bar
                 // reaches 99 about when the estimate runs out.
-                var interval = Math.Max(searchTime, MinimumSearchTimeInMillisec) / ProgressBarTemporaryMax;
-                timer.Interval = interval;
+                timer.Interval = Math.Max(searchTime, MinimumSearchTimeInMillisec) / ProgressBarTemporaryMax;
                 // Ticks fire on thread-pool threads while the native search blocks this one.
                 timer.Elapsed += new ElapsedEventHandler(Timer_Tick);
                 timer.Start();

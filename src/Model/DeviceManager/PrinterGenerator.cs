@@ -44,10 +44,8 @@ namespace Install.Model.DeviceManager
         {
             Logger.WriteDebugging("START");
             IContentDataStorage datastorage = new ServerContentDataStorage();
-            var dataModelList = await datastorage.LoadTargetList(cancellationtoken, false).ConfigureAwait(false);
-            this.ModelListNotFilter = dataModelList;
-            dataModelList = await datastorage.LoadTargetList(cancellationtoken, true).ConfigureAwait(false);
-            this.ModelList = dataModelList;
+            this.ModelListNotFilter = await datastorage.LoadTargetList(cancellationtoken, false).ConfigureAwait(false);
+            this.ModelList = await datastorage.LoadTargetList(cancellationtoken, true).ConfigureAwait(false);
             Logger.WriteDebugging("END");
         }
 

@@ -30,8 +30,7 @@ namespace Install.Model.ExecuteChecker
         public async Task CheckContentServerAsync(CancellationToken cancellationToken)
         {
             Logger.WriteDebugging("START");
-            var version = await ((IContentDataStorage)new DummyContentDataStorage()).LoadContentVersion(cancellationToken).ConfigureAwait(true);
-            this.ServerIFVersion = version;
+            this.ServerIFVersion = await new DummyContentDataStorage().LoadContentVersion(cancellationToken).ConfigureAwait(true);
             Logger.WriteDebugging("END");
         }
 

@@ -34,8 +34,7 @@ namespace Install.Model.ExecuteChecker
             IContentDataStorage contentDataStorage = new ServerContentDataStorage();
             try
             {
-                var version = await contentDataStorage.LoadContentVersion(cancellationToken).ConfigureAwait(true);
-                this.ServerIFVersion = version;
+                this.ServerIFVersion = await contentDataStorage.LoadContentVersion(cancellationToken).ConfigureAwait(true);
             }
             catch (Exception ex)
             {

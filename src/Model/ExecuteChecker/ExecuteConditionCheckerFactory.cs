@@ -45,15 +45,11 @@ namespace Install.Model.ExecuteChecker
             if (IsDummyMode)
             {
                 Logger.WriteDebugging("END");
-                var newDummyExecuteConditionChecker = DummyExecuteConditionChecker ?? new DummyExecuteConditionChecker();
-                DummyExecuteConditionChecker = newDummyExecuteConditionChecker;
-                return newDummyExecuteConditionChecker;
+                return DummyExecuteConditionChecker ?? (DummyExecuteConditionChecker = new DummyExecuteConditionChecker());
             }
 
             Logger.WriteDebugging("END");
-            var newExecuteConditionChecker = ExecuteConditionChecker ?? new ExecuteConditionChecker();
-            ExecuteConditionChecker = newExecuteConditionChecker;
-            return newExecuteConditionChecker;
+            return ExecuteConditionChecker ?? (ExecuteConditionChecker = new ExecuteConditionChecker());
         }
     }
 }

@@ -29,7 +29,7 @@ namespace Install.Model.PackageDownloader
             }
 
             software.InstallStatus = InstallStatus.Downloading;
-            string localPath = await ((IContentDataStorage)new DummyContentDataStorage()).LoadPackagePath(software.Installinfo.PkgUrl, software.Installinfo.PackageName, cancellationToken).ConfigureAwait(false);
+            string localPath = await new DummyContentDataStorage().LoadPackagePath(software.Installinfo.PkgUrl, software.Installinfo.PackageName, cancellationToken).ConfigureAwait(false);
             for (int i = 0; i <= 100; i += 10)
             {
                 // A cancel leaves the module not installed, as the real download does.

@@ -154,7 +154,7 @@ namespace Install.Model.PackageDownloader
 
         private async Task<string> GetPackagePathAsync(ModuleConfig software, CancellationToken cancellationToken)
         {
-            var packagepath = await ((IContentDataStorage)new ServerContentDataStorage()).LoadPackagePath(software.Installinfo.PkgUrl, software.Installinfo.PackageName, cancellationToken).ConfigureAwait(false);
+            var packagepath = await new ServerContentDataStorage().LoadPackagePath(software.Installinfo.PkgUrl, software.Installinfo.PackageName, cancellationToken).ConfigureAwait(false);
             if (cancellationToken.IsCancellationRequested)
             {
                 SetSoftWare(software, InstallStatus.NotInstalled, Resources.UI_INSTALL_PROGRESS_STATUS_NOTINSTALLED);

@@ -40,14 +40,10 @@ namespace Install.Model.PackageDownloader
         {
             if (IsDummyMode)
             {
-                var newDummyGetPackagePath = DummyGetPackagePath ?? new DummyGetPackagePath();
-                DummyGetPackagePath = newDummyGetPackagePath;
-                return newDummyGetPackagePath;
+                return DummyGetPackagePath ?? (DummyGetPackagePath = new DummyGetPackagePath());
             }
 
-            var newGetPackagePath = GetPackagePath ?? new GetPackagePath();
-            GetPackagePath = newGetPackagePath;
-            return newGetPackagePath;
+            return GetPackagePath ?? (GetPackagePath = new GetPackagePath());
         }
     }
 }
