@@ -111,7 +111,7 @@ namespace Install.Model.ContentDataStorage
 			{
 				// Empty when deviceInfo is null, so module paths would then be requested without a
 				// server prefix.
-				string address = this.GetAdress(deviceInfo);
+				string address = this.GetAddress(deviceInfo);
 				ModuleList moduleList= Utilities.ConvertStringXmlToObject<ModuleList>(xmlPath);			
 
 				foreach (var item in moduleList)
@@ -251,7 +251,7 @@ namespace Install.Model.ContentDataStorage
 			{
 				foreach (ModelInfo modellist in product.ModelList)
 				{
-					this.DeviceModelConfig(product, modellist, ref devicemodelconfiglist);
+					this.AddDeviceModelConfig(product, modellist, ref devicemodelconfiglist);
 				}
 			}
 				
@@ -262,7 +262,7 @@ namespace Install.Model.ContentDataStorage
 		/// The vendor prefix is written back into list.Model, so calling this twice on the same
 		/// ModelInfo adds the prefix twice.
 		/// </summary>
-		private void DeviceModelConfig(Product product, ModelInfo list, ref System.Collections.ObjectModel.Collection<DeviceModelConfig> devicemodelconfiglist)
+		private void AddDeviceModelConfig(Product product, ModelInfo list, ref System.Collections.ObjectModel.Collection<DeviceModelConfig> devicemodelconfiglist)
 		{
 			if (product.Destination == "NB" || product.Destination == "NBAP")
 			{
@@ -351,7 +351,7 @@ namespace Install.Model.ContentDataStorage
             this.AddModuleConfigWhenPackageNotNull(packageInfo, moduleConfigList, module, recommand);
 		}
 
-		private string GetAdress(DeviceModelInfo deviceInfo)
+		private string GetAddress(DeviceModelInfo deviceInfo)
 		{
 			string address = string.Empty;
 			if (deviceInfo != null)

@@ -398,7 +398,7 @@ namespace Install.Model.ContentDataStorage
 
                 // The cursor override is cleared before any error dialog is shown, so a busy
                 // cursor does not stay over the dialog.
-                this.OverrideCursorWhenDonload();
+                this.OverrideCursorWhenDownload();
 
                 this.DownloadProgressError(ref downloadSuccess, ref retryResult);
             }
@@ -411,9 +411,9 @@ namespace Install.Model.ContentDataStorage
         }
 
         /// <summary>
-        /// Overrides the cursor when donload.
+        /// Overrides the cursor after a download.
         /// </summary>
-        private void OverrideCursorWhenDonload()
+        private void OverrideCursorWhenDownload()
         {
             Utilities.RunInUiThreadSync(() =>
             {

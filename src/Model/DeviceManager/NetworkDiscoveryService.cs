@@ -90,7 +90,7 @@ namespace Install.Model.DeviceManager
             List<SNMPSearchResult> listSearchResults = new List<SNMPSearchResult>();
             try
             {
-                await GetListPrinterInfoFromApdapterAsync(listSearchResults, searchInfos).ConfigureAwait(false);
+                await GetListPrinterInfoFromAdapterAsync(listSearchResults, searchInfos).ConfigureAwait(false);
             }
             catch (Exception ex)
             {
@@ -330,7 +330,7 @@ namespace Install.Model.DeviceManager
         /// </summary>
         /// <param name="listSearchResults">list search result</param>
         /// <param name="searchInfos">list printer to search</param>
-        private async static Task GetListPrinterInfoFromApdapterAsync(List<SNMPSearchResult> listSearchResults, Collection<DeviceModelConfig> searchInfos)
+        private async static Task GetListPrinterInfoFromAdapterAsync(List<SNMPSearchResult> listSearchResults, Collection<DeviceModelConfig> searchInfos)
         {
             var communityName = DiscoveryServiceFactory.Create().CommunityName;
             int iCountIds = 0;
@@ -349,7 +349,7 @@ namespace Install.Model.DeviceManager
             }
 
             // The community name is cut to 255 characters before either native call uses it.
-            CheckcommunityName(ref communityName);
+            CheckCommunityName(ref communityName);
             int searchTime = FindDeviceSNMPMultiTime(communityName);
             using (var timer = new System.Timers.Timer())
             {
@@ -409,7 +409,7 @@ namespace Install.Model.DeviceManager
         /// Check community name over 255
         /// </summary>
         /// <param name="communityName">community name</param>
-        private static void CheckcommunityName(ref string communityName)
+        private static void CheckCommunityName(ref string communityName)
         {
             // Counts UTF-16 chars; a null community name throws here.
             if (communityName.Count() > 255)

@@ -159,7 +159,7 @@ namespace Install.Model.ModuleManager
             IInstaller installer = InstallerFactory.Create();
             // Spins on the CPU until the download side moves the module to a final download
             // state.
-            while (!IsCanInStall(modul.InstallStatus))
+            while (!IsCanInstall(modul.InstallStatus))
             { }
 
             if (IsNeedReInstall(modul.InstallStatus))
@@ -194,7 +194,7 @@ namespace Install.Model.ModuleManager
         /// </summary>
         /// <param name="status">Install status</param>
         /// <returns>true: if download completed, false: not completed</returns>
-        private bool IsCanInStall(InstallStatus status)
+        private bool IsCanInstall(InstallStatus status)
         {
             switch (status)
             {

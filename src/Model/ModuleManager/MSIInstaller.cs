@@ -126,7 +126,7 @@ namespace Install.Model.ModuleManager
                            break;
                    }
 
-                   GetModuleConfig(software, exitCode);
+                   UpdateModuleByExitCode(software, exitCode);
                    Logger.WriteDebugging("ExitCode : {0}", exitCode);
                    Logger.WriteDebugging("Module : {0} have status install : {1}", software.ModuleName, software.InstallStatus);
                    Logger.WriteDebugging(Common.Def.END);
@@ -208,7 +208,7 @@ namespace Install.Model.ModuleManager
         /// </summary>
         /// <param name="software">ModuleConfig</param>
         /// <param name="exitCode">int</param>
-        private void GetModuleConfig(ModuleConfig software, int exitCode)
+        private void UpdateModuleByExitCode(ModuleConfig software, int exitCode)
         {
             // Analytics category is package name and version, for example "Pkg/1.2".
             string hitCategory = software.Installinfo.PackageName + "/" + software.Installinfo.Version;

@@ -36,7 +36,7 @@ namespace Install.Model.PackageDownloader
             softwareBackUp = software;
             var isDriverSpecial = false;
             
-            await Task.Run(() => { isDriverSpecial = IsDriverSpecical(software, lstDriverName); }).ConfigureAwait(false);
+            await Task.Run(() => { isDriverSpecial = IsDriverSpecial(software, lstDriverName); }).ConfigureAwait(false);
             
             return await SubPackageDownload(software, isDriverSpecial, cancellationToken).ConfigureAwait(false);
         }
@@ -295,13 +295,13 @@ namespace Install.Model.PackageDownloader
             }
             else
             {
-                CheckReposeOfWebException(ex, ref software, packageName);
+                CheckResponseOfWebException(ex, ref software, packageName);
             }
 
             return string.Empty;
         }
 
-        private void CheckReposeOfWebException(WebException ex, ref ModuleConfig software, string gaCategory)
+        private void CheckResponseOfWebException(WebException ex, ref ModuleConfig software, string gaCategory)
         {
             var response = ex.Response as HttpWebResponse;
             if (response != null)
@@ -341,7 +341,7 @@ namespace Install.Model.PackageDownloader
         /// <param name="software"></param>
         /// <param name="lstDriverName"></param>
         /// <returns></returns>
-        private bool IsDriverSpecical(ModuleConfig software, string[] lstDriverName)
+        private bool IsDriverSpecial(ModuleConfig software, string[] lstDriverName)
         {
             if (software.Type == Constants.ModuleConfigDriver)
             {

@@ -27,7 +27,7 @@ namespace Install.Model.ContentDataStorage.DataFormat
 
 			if (os != null && supportedOS != null)
 			{
-				result = CheckServerSuport(supportedOS, os);
+				result = CheckServerSupport(supportedOS, os);
 			}
 
 			Logger.WriteDebugging("Check value : {0}", result);
@@ -44,7 +44,7 @@ namespace Install.Model.ContentDataStorage.DataFormat
 			string language;
 			// Chinese cultures are folded to zh-Hans or zh-Hant first, so package language
 			// patterns need only match those two names.
-			language = this.ConvertTOCultureInfo(new CultureInfo(lang)).ToString();
+			language = this.ConvertToCultureInfo(new CultureInfo(lang)).ToString();
 
 			try
 			{
@@ -91,7 +91,7 @@ namespace Install.Model.ContentDataStorage.DataFormat
 			Logger.WriteDebugging("START");
 			try
 			{
-				var localeization = this.GetCurrentLocalValue(localizedvaluelist, this.ConvertTOCultureInfo(CultureService.CurrentCulture.CultureInfo));
+				var localeization = this.GetCurrentLocalValue(localizedvaluelist, this.ConvertToCultureInfo(CultureService.CurrentCulture.CultureInfo));
 				if (localeization != null)
 				{
 					Logger.WriteDebugging("END");
@@ -187,7 +187,7 @@ namespace Install.Model.ContentDataStorage.DataFormat
 		/// Example: zh-SG becomes zh-Hans and zh-TW becomes zh-Hant; other cultures pass through
 		/// unchanged.
 		/// </summary>
-		private CultureInfo ConvertTOCultureInfo(CultureInfo ci)
+		private CultureInfo ConvertToCultureInfo(CultureInfo ci)
 		{
 			Logger.WriteDebugging("START");
 			string[] hant = { "zh-CN", "zh-Hans-HK", "zh-Hans-MO", "zh-SG", "zh-CHS" };
@@ -207,7 +207,7 @@ namespace Install.Model.ContentDataStorage.DataFormat
 			return ci;
 		}
 
-		private bool CheckServerSuport(SupportedOSInfo supportedOS, OSVersion? getOS)
+		private bool CheckServerSupport(SupportedOSInfo supportedOS, OSVersion? getOS)
 		{
 			// SupportedOSInfo xml data : Server, oldestOS, lastestOS
 			var iswindowserver = OSPlatForm.IsWindowsServer();
