@@ -64,12 +64,12 @@ namespace Install.Model.ContentDataStorage
             // its name and a dash in front of every module name and description. For example,
             // "ja-JP" turns "PS Driver" into "ja-JP - PS Driver", which makes the culture behind
             // the placeholder list visible on screen.
-            string sCultureNamae = CultureService.CurrentCulture.Culture.Equals("en-US", System.StringComparison.CurrentCultureIgnoreCase) ?
+            string culturePrefix = CultureService.CurrentCulture.Culture.Equals("en-US", System.StringComparison.CurrentCultureIgnoreCase) ?
                     string.Empty :
                     CultureService.CurrentCulture.Culture + " - ";
 
-            Logger.WriteDebugging("CurrentUICulture = {0}", sCultureNamae);
-            DummyModuleConfigListInCulture(moduleconfiglist, dummyinfo_1, dummyinfo_2, sCultureNamae);
+            Logger.WriteDebugging("CurrentUICulture = {0}", culturePrefix);
+            DummyModuleConfigListInCulture(moduleconfiglist, dummyinfo_1, dummyinfo_2, culturePrefix);
 
             Logger.WriteDebugging("END");
             // The list is built anew on every call, so its names follow the culture current at

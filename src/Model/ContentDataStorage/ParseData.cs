@@ -249,9 +249,9 @@ namespace Install.Model.ContentDataStorage
 			
 			foreach (Product product in productlist)
 			{
-				foreach (ModelInfo modellist in product.ModelList)
+				foreach (ModelInfo modelInfo in product.ModelList)
 				{
-					this.AddDeviceModelConfig(product, modellist, ref devicemodelconfiglist);
+					this.AddDeviceModelConfig(product, modelInfo, ref devicemodelconfiglist);
 				}
 			}
 				
@@ -259,19 +259,19 @@ namespace Install.Model.ContentDataStorage
 		}
 
 		/// <summary>
-		/// The vendor prefix is written back into list.Model, so calling this twice on the same
+		/// The vendor prefix is written back into modelInfo.Model, so calling this twice on the same
 		/// ModelInfo adds the prefix twice.
 		/// </summary>
-		private void AddDeviceModelConfig(Product product, ModelInfo list, ref System.Collections.ObjectModel.Collection<DeviceModelConfig> devicemodelconfiglist)
+		private void AddDeviceModelConfig(Product product, ModelInfo modelInfo, ref Collection<DeviceModelConfig> devicemodelconfiglist)
 		{
 			if (product.Destination == "NB" || product.Destination == "NBAP")
 			{
-				list.Model = Properties.Settings.Default.VerndorName_NB + " " + list.Model;
+				modelInfo.Model = Properties.Settings.Default.VerndorName_NB + " " + modelInfo.Model;
 			}
 
 			if (product.Destination == "OB" || product.Destination == "OBAP")
 			{
-				list.Model = Properties.Settings.Default.VerndorName_OB + " " + list.Model;
+				modelInfo.Model = Properties.Settings.Default.VerndorName_OB + " " + modelInfo.Model;
 			}
 
 			// The prefix is applied before the OS check, so filtered-out models are still
@@ -279,10 +279,10 @@ namespace Install.Model.ContentDataStorage
 			if (this.filter.OSfilter(product.OSInfo))
 			{
 				var config = new DeviceModelConfig(
-					list.DeviceId.Trim(),
-					list.SysObjectId.Trim(),
+					modelInfo.DeviceId.Trim(),
+					modelInfo.SysObjectId.Trim(),
 					new DeviceModelInfo(
-						list.Model.Trim(),
+						modelInfo.Model.Trim(),
 						product.Destination.Trim(),
 						product.ModuleListPath.Trim(),
 						this.SetCategory(product.FunctionList)));
@@ -294,27 +294,27 @@ namespace Install.Model.ContentDataStorage
 		/// <summary>
 		/// Package info is read from the module's own PackageInfoPath; both paths are local files.
 		/// </summary>
-		private void AddModuleConfig(Collection<ModuleConfig> moduleConfigList, ModuleItem list)
+		private void AddModuleConfig(Collection<ModuleConfig> moduleConfigList, ModuleItem moduleItem)
 		{
-			var moduleInfo = Utilities.ConvertStringXmlToObject<ModuleInfo>(list.ModuleFilePath);
+			var moduleInfo = Utilities.ConvertStringXmlToObject<ModuleInfo>(moduleItem.ModuleFilePath);
 			var packageInfo = Utilities.ConvertStringXmlToObject<PackageInfo>(moduleInfo.PackageInfoPath);
 			var package = this.filter.PackageInfoFilter(packageInfo);
-			moduleConfigList.Add(this.SetModuleConfig(moduleInfo, package, list.IsRecommanded));
+			moduleConfigList.Add(this.SetModuleConfig(moduleInfo, package, moduleItem.IsRecommanded));
 		}
 
-		private async Task AddModuleConfigForTaskAsync(DeviceModelInfo deviceInfo, string url, Collection<ModuleConfig> moduleConfigList, ModuleItem list, CancellationToken cancellationToken)
+		private async Task AddModuleConfigForTaskAsync(DeviceModelInfo deviceInfo, string url, Collection<ModuleConfig> moduleConfigList, ModuleItem moduleItem, CancellationToken cancellationToken)
 		{
             // Backslashes in server-relative paths are turned into URL separators.
-            var downloadmodulefilepath = url + list.ModuleFilePath.Replace(@"\", "/");
+            var downloadmodulefilepath = url + moduleItem.ModuleFilePath.Replace(@"\", "/");
 
-            string ModuleFilePath = Utilities.GetAppDataFolder("ModuleInfo.xml");
+            string moduleFilePath = Utilities.GetAppDataFolder("ModuleInfo.xml");
 
-            await DownloadHelper.DownLoadFileAsync(downloadmodulefilepath, ModuleFilePath, cancellationToken).ConfigureAwait(false);
-			var moduleInfo = Utilities.ConvertStringXmlToObject<ModuleInfo>(ModuleFilePath);
+            await DownloadHelper.DownLoadFileAsync(downloadmodulefilepath, moduleFilePath, cancellationToken).ConfigureAwait(false);
+			var moduleInfo = Utilities.ConvertStringXmlToObject<ModuleInfo>(moduleFilePath);
             // Deleted right after parsing so the next module's download starts from a fresh file.
-            Utilities.DeleteFile(ModuleFilePath);
+            Utilities.DeleteFile(moduleFilePath);
 
-            var moduleconfiglist = await this.GetAllModuleConfig(deviceInfo, moduleInfo, url, list.IsRecommanded, cancellationToken).ConfigureAwait(false);
+            var moduleconfiglist = await this.GetAllModuleConfig(deviceInfo, moduleInfo, url, moduleItem.IsRecommanded, cancellationToken).ConfigureAwait(false);
 			foreach (var item in moduleconfiglist)
 			{
 				if (item != null)
@@ -328,8 +328,8 @@ namespace Install.Model.ContentDataStorage
 		{
 			// Returns an empty PackageReference when no destination matches; such a module has no
 			// package for the device and is left out, the other modules stay.
-			var packagereferenece = this.filter.PackageReferenceFilter(module.PackageReferenceList, deviceInfo);
-			var packageInfoPath = packagereferenece.PackageInfoPath;
+			var packageReference = this.filter.PackageReferenceFilter(module.PackageReferenceList, deviceInfo);
+			var packageInfoPath = packageReference.PackageInfoPath;
 			if (packageInfoPath == null)
 			{
 				return;
@@ -366,19 +366,19 @@ namespace Install.Model.ContentDataStorage
 		/// Options from the package file overwrite those on the module before the config is built,
 		/// so SetModuleConfig sees the package's values.
 		/// </summary>
-		private void AddModuleConfigWhenPackageNotNull(PackageInfo packagelist, Collection<ModuleConfig> moduleConfigList, ModuleInfo module, bool recommand)
+		private void AddModuleConfigWhenPackageNotNull(PackageInfo packageInfo, Collection<ModuleConfig> moduleConfigList, ModuleInfo module, bool recommand)
 		{
-			if (packagelist != null)
+			if (packageInfo != null)
 			{
-				PackageDetail package = this.filter.PackageInfoFilter(packagelist);
+				PackageDetail package = this.filter.PackageInfoFilter(packageInfo);
 				if (package != null)
 				{
-					module.UpdateOption = packagelist.UpdateOption;
+					module.UpdateOption = packageInfo.UpdateOption;
 					module.InstallerPath = package.InstallerPath;
-					module.InstallOption = packagelist.InstallOption;
-					module.ExtractorType = packagelist.ExtractorType;
-					module.ResultType = packagelist.ResultType;
-					module.CanSpecifyDuplex = packagelist.CanSpecifyDuplex;
+					module.InstallOption = packageInfo.InstallOption;
+					module.ExtractorType = packageInfo.ExtractorType;
+					module.ResultType = packageInfo.ResultType;
+					module.CanSpecifyDuplex = packageInfo.CanSpecifyDuplex;
 					moduleConfigList.Add(this.SetModuleConfig(module, package, recommand));
 				}
 			}

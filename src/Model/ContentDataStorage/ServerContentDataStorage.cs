@@ -46,10 +46,10 @@ namespace Install.Model.ContentDataStorage
             string serverurl = $"{Settings.Default.ContentServerURL.Trim()}/easysetup/IFInfo.xml";
             string filePathServerIF = Utilities.GetAppDataFolder("IFInfo.xml");
 
-            string downloadTask = await this.DownloadSettingFile(serverurl, filePathServerIF, cancellationToken).ConfigureAwait(false);
+            string downloadedFile = await this.DownloadSettingFile(serverurl, filePathServerIF, cancellationToken).ConfigureAwait(false);
             // A null result means the download failed or was refused, and the user has already
             // been shown a dialog.
-            if (downloadTask != null)
+            if (downloadedFile != null)
             {
                 return await this.GetVersionAsync(filePathServerIF).ConfigureAwait(false);
             }
@@ -90,8 +90,8 @@ namespace Install.Model.ContentDataStorage
 
             // This is the same download path as the version file. Parsing and deleting the file
             // happen in GetDeviceModelConfigsForSearchFilterAsync.
-            string downloadTask = await this.DownloadSettingFile(serverurl, filePathTargetList, cancellationToken).ConfigureAwait(false);
-            if (downloadTask != null)
+            string downloadedFile = await this.DownloadSettingFile(serverurl, filePathTargetList, cancellationToken).ConfigureAwait(false);
+            if (downloadedFile != null)
             {
                 return await this.GetDeviceModelConfigsForSearchFilterAsync(filePathTargetList).ConfigureAwait(false);
             }
@@ -230,8 +230,8 @@ namespace Install.Model.ContentDataStorage
             {
                 // The file name replaces "PackageInfo.xml" inside the package URL. For example,
                 // "A\B\PackageInfo.xml" with "x.zip" becomes "{server}/package/A/B/x.zip".
-                string trim = pkgurl.Replace("PackageInfo.xml", filename);
-                string path = $"{Settings.Default.ContentServerURL.Trim()}/package/{trim.Replace("\\", "/")}";
+                string relativePath = pkgurl.Replace("PackageInfo.xml", filename);
+                string path = $"{Settings.Default.ContentServerURL.Trim()}/package/{relativePath.Replace("\\", "/")}";
                 Logger.WriteDebugging("Check value null");
                 Logger.WriteDebugging("END");
                 return path;
@@ -794,13 +794,13 @@ namespace Install.Model.ContentDataStorage
         private async Task<Collection<ModuleConfig>> GetListModuleConfigAsync(Collection<DeviceModelInfo> modelList, int percentIncrease, CancellationToken cancellationToken)
         {
             Collection<ModuleConfig> moduleconfigList = new Collection<ModuleConfig>();
-            Collection<DeviceModelInfo> lstTemp = new Collection<DeviceModelInfo>();
+            Collection<DeviceModelInfo> loadedModels = new Collection<DeviceModelInfo>();
             foreach (var item in modelList)
             {
                 // Two selected printers can match the same DeviceModelInfo, because GetModelList
                 // matches only by name and destination. The duplicate is skipped so its
                 // ModuleList.xml is not downloaded twice and its modules are not added twice.
-                if (lstTemp.Contains(item))
+                if (loadedModels.Contains(item))
                 {
                     continue;
                 }
@@ -818,7 +818,7 @@ namespace Install.Model.ContentDataStorage
                 // sets at the end.
                 ConfigurateModuleFactory.Create().Progress += percentIncrease;
                 this.AddModuleConfig(moduleconfigList, moduleConfigs, item);
-                lstTemp.Add(item);
+                loadedModels.Add(item);
             }
 
             return moduleconfigList;

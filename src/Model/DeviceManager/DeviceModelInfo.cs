@@ -89,13 +89,13 @@ namespace Install.Model.DeviceManager
 
         #endregion
 
-        public DeviceModelInfo(string model, string destination, string modulePath, ModuleCategories cate)
+        public DeviceModelInfo(string model, string destination, string modulePath, ModuleCategories category)
         {
             Logger.WriteDebugging("START");
             this.Model = model;
             this.Destination = destination;
             this.ModulePath = modulePath;
-            this.Category = cate;
+            this.Category = category;
             Logger.WriteDebugging("END");
         }
 

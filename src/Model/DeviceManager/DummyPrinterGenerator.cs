@@ -16,7 +16,7 @@ namespace Install.Model.DeviceManager
     /// </summary>
     public class DummyPrinterGenerator : IPrinterGenerator
     {
-        private IPAddress strIpAddr;
+        private IPAddress ipAddress;
 
         #region IPrinterGenerator
 
@@ -28,12 +28,12 @@ namespace Install.Model.DeviceManager
         {
             get
             {
-                return this.strIpAddr;
+                return this.ipAddress;
             }
 
             set
             {
-                this.strIpAddr = value;
+                this.ipAddress = value;
             }
         }
 
@@ -56,11 +56,11 @@ namespace Install.Model.DeviceManager
             Logger.WriteDebugging("String IpAddress input : {0}", strIpAddress);
             // TryParse writes straight into the backing field, so a failed or non-IPv4 parse still
             // replaces IpAddress.
-            bool result = IPAddress.TryParse(strIpAddress, out this.strIpAddr);
+            bool result = IPAddress.TryParse(strIpAddress, out this.ipAddress);
 
             // Only IPv4 goes through the stricter pattern check; an address TryParse accepts in
             // another family returns true as parsed.
-            if (result && this.strIpAddr.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork)
+            if (result && this.ipAddress.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork)
             {
                 result = this.IsValidateIP(strIpAddress);
             }
@@ -71,14 +71,14 @@ namespace Install.Model.DeviceManager
 
         public bool IsValidateIP(string address)
         {
-            Regex ex = new Regex(@"^([1-9]|[1-9][0-9]|1[0-9][0-9]|2[0-4][0-9]|25[0-5])(\.([0-9]|[1-9][0-9]|1[0-9][0-9]|2[0-4][0-9]|25[0-5])){3}$");
+            Regex ipv4Pattern = new Regex(@"^([1-9]|[1-9][0-9]|1[0-9][0-9]|2[0-4][0-9]|25[0-5])(\.([0-9]|[1-9][0-9]|1[0-9][0-9]|2[0-4][0-9]|25[0-5])){3}$");
 
             if (string.IsNullOrEmpty(address))
             {
                 return false;
             }
 
-            return ex.IsMatch(address);
+            return ipv4Pattern.IsMatch(address);
         }
 
         public Printer Generate(string model, string strIpAddress)

@@ -172,18 +172,18 @@ namespace Install.Model.DeviceManager
             /// <param name="count">Count</param>
             /// <param name="snmpVersion">SNMP version</param>
             /// <param name="sIPAddress">IP Address</param>
-            /// <param name="sCoummunityName">Community name</param>
+            /// <param name="sCommunityName">Community name</param>
             /// <param name="accessDeviceType">Access device type</param>
             [DllImport("modules\\PrinterSearchDLL.dll", EntryPoint = "SNMPSearchPrinterEx", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl, PreserveSig = false)]
-            private static extern void SNMPSearchPrinterEx([MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_BSTR)]out string[] listPrinterInfo, string[] sSysOIDList, int count, int snmpVersion, string sIPAddress, string sCoummunityName, int accessDeviceType);
+            private static extern void SNMPSearchPrinterEx([MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_BSTR)]out string[] listPrinterInfo, string[] sSysOIDList, int count, int snmpVersion, string sIPAddress, string sCommunityName, int accessDeviceType);
 
             /// <summary>
             /// Find or watching number devices can be found
             /// </summary>
             /// <param name="expectedTime">time watching</param>
-            /// <param name="sCoummunityName">community name</param>
+            /// <param name="sCommunityName">community name</param>
             [DllImport("modules\\PrinterSearchDLL.dll", EntryPoint = "FindDeviceMultiTime", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl, PreserveSig = false)]
-            private static extern void FindDeviceMultiTime([MarshalAs(UnmanagedType.I4)]out int expectedTime, string sCoummunityName);
+            private static extern void FindDeviceMultiTime([MarshalAs(UnmanagedType.I4)]out int expectedTime, string sCommunityName);
 
             /// <summary>
             /// Find printers
@@ -191,9 +191,9 @@ namespace Install.Model.DeviceManager
             /// <param name="listPrinterInfo">list printer information</param>
             /// <param name="sSysOIDList">sysoid list</param>
             /// <param name="count">number items count</param>
-            /// <param name="sCoummunityName">community name</param>
+            /// <param name="sCommunityName">community name</param>
             [DllImport("modules\\PrinterSearchDLL.dll", EntryPoint = "FindDeviceMulti", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl, PreserveSig = false)]
-            private static extern void FindDeviceMulti([MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_BSTR)]out string[] listPrinterInfo, string[] sSysOIDList, int count, string sCoummunityName);
+            private static extern void FindDeviceMulti([MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_BSTR)]out string[] listPrinterInfo, string[] sSysOIDList, int count, string sCommunityName);
 
             /// <summary>
             /// Get Driver Version ( USB Only )
@@ -208,13 +208,13 @@ namespace Install.Model.DeviceManager
             /// <param name="listPrinterInfo">list printer information</param>
             /// <param name="sSysOIDList">sysoid list</param>
             /// <param name="count">number items count</param>
-            /// <param name="sCoummunityName">community name</param>
-            public static void FindDeviceMultiMethods([MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_BSTR)]out string[] listPrinterInfo, string[] sSysOIDList, int count, string sCoummunityName)
+            /// <param name="sCommunityName">community name</param>
+            public static void FindDeviceMultiMethods([MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_BSTR)]out string[] listPrinterInfo, string[] sSysOIDList, int count, string sCommunityName)
             {
                 Logger.WriteDebugging("START");
                 try
                 {
-                    FindDeviceMulti(out listPrinterInfo, sSysOIDList, count, sCoummunityName);
+                    FindDeviceMulti(out listPrinterInfo, sSysOIDList, count, sCommunityName);
                 }
                 catch (COMException ex)
                 {
@@ -387,10 +387,10 @@ namespace Install.Model.DeviceManager
             // Read and write are one step under the lock, so overlapping ticks each add 1.
             lock (ProgressLock)
             {
-                int temp = DiscoveryServiceFactory.Create().Progress;
-                if (temp < ProgressBarTemporaryMax)
+                int progress = DiscoveryServiceFactory.Create().Progress;
+                if (progress < ProgressBarTemporaryMax)
                 {
-                    DiscoveryServiceFactory.Create().Progress = temp + 1;
+                    DiscoveryServiceFactory.Create().Progress = progress + 1;
                 }
             }
         }

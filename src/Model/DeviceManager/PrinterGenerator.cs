@@ -15,7 +15,7 @@ namespace Install.Model.DeviceManager
     /// </summary>
     public class PrinterGenerator : IPrinterGenerator
     {
-        private IPAddress strIpAddr;
+        private IPAddress ipAddress;
 
         #region IPrinterGenerator
 
@@ -27,12 +27,12 @@ namespace Install.Model.DeviceManager
         {
             get
             {
-                return this.strIpAddr;
+                return this.ipAddress;
             }
 
             set
             {
-                this.strIpAddr = value;
+                this.ipAddress = value;
             }
         }
 
@@ -53,9 +53,9 @@ namespace Install.Model.DeviceManager
         {
             Logger.WriteDebugging("String IpAddress input : {0}", strIpAddress);
             // A failed parse still overwrites IpAddress, as TryParse writes to the field directly.
-            bool result = IPAddress.TryParse(strIpAddress, out this.strIpAddr);
+            bool result = IPAddress.TryParse(strIpAddress, out this.ipAddress);
 
-            if (result && this.strIpAddr.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork)
+            if (result && this.ipAddress.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork)
             {
                 result = this.IsValidateIP(strIpAddress);
             }
@@ -66,14 +66,14 @@ namespace Install.Model.DeviceManager
 
         public bool IsValidateIP(string address)
         {
-            Regex ex = new Regex(@"^([1-9]|[1-9][0-9]|1[0-9][0-9]|2[0-4][0-9]|25[0-5])(\.([0-9]|[1-9][0-9]|1[0-9][0-9]|2[0-4][0-9]|25[0-5])){3}$");
+            Regex ipv4Pattern = new Regex(@"^([1-9]|[1-9][0-9]|1[0-9][0-9]|2[0-4][0-9]|25[0-5])(\.([0-9]|[1-9][0-9]|1[0-9][0-9]|2[0-4][0-9]|25[0-5])){3}$");
 
             if (string.IsNullOrEmpty(address))
             {
                 return false;
             }
 
-            return ex.IsMatch(address);
+            return ipv4Pattern.IsMatch(address);
         }
 
         public Printer Generate(string model, string strIpAddress)

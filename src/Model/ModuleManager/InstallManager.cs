@@ -48,10 +48,10 @@ namespace Install.Model.ModuleManager
         /// <summary>
         /// Gets or sets list module.
         /// </summary>
-        /// <param name="lst">Module config list.</param>
-        public InstallManager(ObservableCollection<ModuleConfig> lst)
+        /// <param name="moduleList">Module config list.</param>
+        public InstallManager(ObservableCollection<ModuleConfig> moduleList)
         {
-            this.lstModule = lst;
+            this.lstModule = moduleList;
         }
         #endregion
 
@@ -130,16 +130,16 @@ namespace Install.Model.ModuleManager
             {
                 // Modules in NotInstalledS only get their status text reset; Successful and
                 // InstalledError modules are left as they are.
-                foreach (ModuleConfig modul in this.lstModule)
+                foreach (ModuleConfig module in this.lstModule)
                 {
-                    if (modul.InstallStatus == InstallStatus.NotInstalledS)
+                    if (module.InstallStatus == InstallStatus.NotInstalledS)
                     {
-                        modul.InstallStatus = InstallStatus.NotInstalledS;
-                        modul.Status = Resources.UI_INSTALL_PROGRESS_STATUS_UNABLE;
+                        module.InstallStatus = InstallStatus.NotInstalledS;
+                        module.Status = Resources.UI_INSTALL_PROGRESS_STATUS_UNABLE;
                     }
-                    else if (modul.InstallStatus != InstallStatus.Successful && modul.InstallStatus != InstallStatus.InstalledError)
+                    else if (module.InstallStatus != InstallStatus.Successful && module.InstallStatus != InstallStatus.InstalledError)
                     {
-                        await CheckReInstallAsync(modul).ConfigureAwait(false);
+                        await CheckReInstallAsync(module).ConfigureAwait(false);
                     }
                 }
             }).ConfigureAwait(false);
@@ -150,28 +150,28 @@ namespace Install.Model.ModuleManager
         /// <summary>
         /// This function is used to check if that module is needed to install.
         /// </summary>
-        /// <param name="modul">ModuleConfig</param>
+        /// <param name="module">ModuleConfig</param>
         /// <returns>Task<int></returns>
-        private async Task CheckReInstallAsync(ModuleConfig modul)
+        private async Task CheckReInstallAsync(ModuleConfig module)
         {
             // Set before Create because the factory reads this static value, as in InstallAsync.
-            InstallerFactory.InstallResultType = modul.Installinfo.ResultType;
+            InstallerFactory.InstallResultType = module.Installinfo.ResultType;
             IInstaller installer = InstallerFactory.Create();
             // Spins on the CPU until the download side moves the module to a final download
             // state.
-            while (!IsCanInstall(modul.InstallStatus))
+            while (!IsCanInstall(module.InstallStatus))
             { }
 
-            if (IsNeedReInstall(modul.InstallStatus))
+            if (IsNeedReInstall(module.InstallStatus))
             {
                 if (cancelTokenSource.IsCancellationRequested)
                 {
-                    modul.InstallStatus = InstallStatus.NotInstalled;
-                    modul.Status = Resources.UI_INSTALL_PROGRESS_STATUS_NOTINSTALLED;
+                    module.InstallStatus = InstallStatus.NotInstalled;
+                    module.Status = Resources.UI_INSTALL_PROGRESS_STATUS_NOTINSTALLED;
                 }
                 else
                 {
-                    await installer.InstallPackageAsync(modul, this.listLocalPrinter).ConfigureAwait(false);
+                    await installer.InstallPackageAsync(module, this.listLocalPrinter).ConfigureAwait(false);
                     this.ExitCode = installer.GetExitCodeInstall();
                 }
             }
@@ -218,16 +218,16 @@ namespace Install.Model.ModuleManager
         {
             // Only failed or cancelled downloads are fetched again. They are marked Downloading
             // before the first await, so the install loop waits for their new download.
-            foreach (ModuleConfig modul in this.lstModule.Where(x => x.InstallStatus == InstallStatus.DownloadError || x.InstallStatus == InstallStatus.NotInstalled))
+            foreach (ModuleConfig module in this.lstModule.Where(x => x.InstallStatus == InstallStatus.DownloadError || x.InstallStatus == InstallStatus.NotInstalled))
             {
-                modul.InstallStatus = InstallStatus.Downloading;
+                module.InstallStatus = InstallStatus.Downloading;
             }
 
-            foreach (ModuleConfig modul in this.lstModule)
+            foreach (ModuleConfig module in this.lstModule)
             {
-                if (modul.InstallStatus == InstallStatus.Downloading)
+                if (module.InstallStatus == InstallStatus.Downloading)
                 {
-                    await getPackagePath.PackageDownloadAsync(modul, cancelTokenSource.Token).ConfigureAwait(false);
+                    await getPackagePath.PackageDownloadAsync(module, cancelTokenSource.Token).ConfigureAwait(false);
                 }
             }
         }
@@ -363,17 +363,17 @@ namespace Install.Model.ModuleManager
         {
             // The native list alternates driver name and IP address; an odd length throws on the
             // last pair.
-            string[] strList = NativeMethods.GetLocalPrinterList();
+            string[] localPrinterInfo = NativeMethods.GetLocalPrinterList();
             List<LocalPrinter> listLocalPrinter = new List<LocalPrinter>();
-            if (strList == null || strList.Length == 0)
+            if (localPrinterInfo == null || localPrinterInfo.Length == 0)
             {
                 return listLocalPrinter;
             }
 
-            for (int i = 0; i < strList.Length; i += 2)
+            for (int i = 0; i < localPrinterInfo.Length; i += 2)
             {
                 LocalPrinter printer = new LocalPrinter()
-                { LocalDriverName = strList.ElementAt(i), LocalIPAddress = strList.ElementAt(i + 1) };
+                { LocalDriverName = localPrinterInfo.ElementAt(i), LocalIPAddress = localPrinterInfo.ElementAt(i + 1) };
                 listLocalPrinter.Add(printer);
             }
             return listLocalPrinter;

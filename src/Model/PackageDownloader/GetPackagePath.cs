@@ -19,7 +19,7 @@ namespace Install.Model.PackageDownloader
     /// </summary>
     public class GetPackagePath : IGetPackagePath
     {
-        private ModuleConfig softwareBackUp;
+        private ModuleConfig downloadingSoftware;
 
         public async Task<string> PackageDownloadAsync(ModuleConfig software, CancellationToken cancellationToken)
         {
@@ -33,7 +33,7 @@ namespace Install.Model.PackageDownloader
             Install.Model.DeviceManager.NetworkDiscoveryService.NativeMethods.GetVersionDriverMethods(out lstDriverName);
 
             software.InstallStatus = InstallStatus.Downloading;
-            softwareBackUp = software;
+            downloadingSoftware = software;
             var isDriverSpecial = false;
             
             await Task.Run(() => { isDriverSpecial = IsDriverSpecial(software, lstDriverName); }).ConfigureAwait(false);
@@ -208,13 +208,13 @@ namespace Install.Model.PackageDownloader
         /// <returns></returns>
         private async Task<string> SubDownloadFileAsync(string packagePath, string localPath, ModuleConfig software, CancellationToken cancellationToken)
         {
-            using (var wc = new WebClient())
+            using (var webClient = new WebClient())
             {
-                cancellationToken.Register(wc.CancelAsync);
+                cancellationToken.Register(webClient.CancelAsync);
                 try
                 {
-                    wc.DownloadProgressChanged += Wc_DownloadProgressChanged;
-                    await wc.DownloadFileTaskAsync(new Uri(packagePath), localPath).ConfigureAwait(false);
+                    webClient.DownloadProgressChanged += WebClient_DownloadProgressChanged;
+                    await webClient.DownloadFileTaskAsync(new Uri(packagePath), localPath).ConfigureAwait(false);
                 }
                 catch (WebException ex)
                 {
@@ -328,9 +328,9 @@ namespace Install.Model.PackageDownloader
             Logger.WriteGASendEvent(gaCategory, "Cancel Download", "-", 1);
         }
 
-        private void Wc_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
+        private void WebClient_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
         {
-            softwareBackUp.Status = Resources.UI_INSTALL_PROGRESS_STATUS_DOWNLOADING.Replace(
+            downloadingSoftware.Status = Resources.UI_INSTALL_PROGRESS_STATUS_DOWNLOADING.Replace(
                         "xx",
                         e.ProgressPercentage.ToString(CultureInfo.InvariantCulture));
         }
@@ -347,22 +347,22 @@ namespace Install.Model.PackageDownloader
             {
                 software.DriverName = Utilities.ReplaceVerndorNameInModuleName(software.DriverName, software.PrinterName);
 
-                foreach (string str in lstDriverName)
+                foreach (string driverName in lstDriverName)
                 {
-                    if (str.Equals(software.DriverName, StringComparison.OrdinalIgnoreCase))
+                    if (driverName.Equals(software.DriverName, StringComparison.OrdinalIgnoreCase))
                     {
-                        var strError = string.Format(
+                        var errorCode = string.Format(
                             CultureInfo.CurrentCulture,
                             "SETUP-A-{0}",
                             Constants.NotInstalledSError001);
-                        Logger.WriteDebugging(strError);
+                        Logger.WriteDebugging(errorCode);
                         Logger.WriteUserInfo(
                             "{0}{1} / v{2} {3}({4})",
                             software.ModuleName,
                             Utilities.GetPortModule(software),
                             software.Installinfo.Version,
                             Resources.MSG_INSTALL_FAILED_SPECIAL,
-                            strError);
+                            errorCode);
                         return true;
                     }
                 }

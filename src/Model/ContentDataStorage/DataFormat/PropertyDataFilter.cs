@@ -36,7 +36,7 @@ namespace Install.Model.ContentDataStorage.DataFormat
 			return result;
 		}
 
-		public PackageDetail PackageInfoFilter(PackageInfo pkglist)
+		public PackageDetail PackageInfoFilter(PackageInfo packageInfo)
 		{
 			Logger.WriteDebugging("START");
 			var arch = OSPlatForm.GetArchitect();
@@ -48,9 +48,9 @@ namespace Install.Model.ContentDataStorage.DataFormat
 
 			try
 			{
-				if (pkglist != null)
+				if (packageInfo != null)
 				{
-					return this.CheckPackageList(pkglist, arch, language);
+					return this.CheckPackageList(packageInfo, arch, language);
 				}
 			}
 			catch (Exception ex)
@@ -91,11 +91,11 @@ namespace Install.Model.ContentDataStorage.DataFormat
 			Logger.WriteDebugging("START");
 			try
 			{
-				var localeization = this.GetCurrentLocalValue(localizedvaluelist, this.ConvertToCultureInfo(CultureService.CurrentCulture.CultureInfo));
-				if (localeization != null)
+				var localizedValue = this.GetCurrentLocalValue(localizedvaluelist, this.ConvertToCultureInfo(CultureService.CurrentCulture.CultureInfo));
+				if (localizedValue != null)
 				{
 					Logger.WriteDebugging("END");
-					return localeization.Value;
+					return localizedValue.Value;
 				}
 
 				Logger.WriteDebugging("String empty");
@@ -143,20 +143,20 @@ namespace Install.Model.ContentDataStorage.DataFormat
 
 		private LocalizedValue GetLocalizedByDefaultLanguage(List<LocalizedValue> localizedValues)
 		{
-			var values = localizedValues.FirstOrDefault(x => x.locale == "en-US");
-			if (values != null)
+			var localizedValue = localizedValues.FirstOrDefault(x => x.locale == "en-US");
+			if (localizedValue != null)
 			{
-				Logger.WriteDebugging("localizedValues : {0}", values);
+				Logger.WriteDebugging("localizedValues : {0}", localizedValue);
 				Logger.WriteDebugging("END");
-				return values;
+				return localizedValue;
 			}
 
-			values = localizedValues.FirstOrDefault(x => x.locale == "en");
-			if (values != null)
+			localizedValue = localizedValues.FirstOrDefault(x => x.locale == "en");
+			if (localizedValue != null)
 			{
-				Logger.WriteDebugging("localizedValues : {0}", values);
+				Logger.WriteDebugging("localizedValues : {0}", localizedValue);
 				Logger.WriteDebugging("END");
-				return values;
+				return localizedValue;
 			}
 
 			return null;
@@ -190,14 +190,14 @@ namespace Install.Model.ContentDataStorage.DataFormat
 		private CultureInfo ConvertToCultureInfo(CultureInfo ci)
 		{
 			Logger.WriteDebugging("START");
-			string[] hant = { "zh-CN", "zh-Hans-HK", "zh-Hans-MO", "zh-SG", "zh-CHS" };
-			string[] hans = { "zh-HK", "zh-MO", "zh-TW", "zh-CHT" };
+			string[] simplifiedCultures = { "zh-CN", "zh-Hans-HK", "zh-Hans-MO", "zh-SG", "zh-CHS" };
+			string[] traditionalCultures = { "zh-HK", "zh-MO", "zh-TW", "zh-CHT" };
 
-			if (hant.Contains(ci.Name))
+			if (simplifiedCultures.Contains(ci.Name))
 			{
 				ci = new CultureInfo("zh-Hans");
 			}
-			else if (hans.Contains(ci.Name))
+			else if (traditionalCultures.Contains(ci.Name))
 			{
 				ci = new CultureInfo("zh-Hant");
 			}
@@ -207,23 +207,23 @@ namespace Install.Model.ContentDataStorage.DataFormat
 			return ci;
 		}
 
-		private bool CheckServerSupport(SupportedOSInfo supportedOS, OSVersion? getOS)
+		private bool CheckServerSupport(SupportedOSInfo supportedOS, OSVersion? os)
 		{
 			// SupportedOSInfo xml data : Server, oldestOS, lastestOS
-			var iswindowserver = OSPlatForm.IsWindowsServer();
+			var isWindowsServer = OSPlatForm.IsWindowsServer();
 
 			// if not support server and windows server
 			// return false
 			if (supportedOS.IsServerSupported == false)
 			{
-				if (iswindowserver)
+				if (isWindowsServer)
 				{
 					return false;
 				}
 			}
 
 			// check oldestOS <= current OS <= latestOS
-			if (supportedOS.OldestOS <= getOS && getOS <= supportedOS.LatestOS)
+			if (supportedOS.OldestOS <= os && os <= supportedOS.LatestOS)
 			{
 				return true;
 			}
@@ -231,13 +231,13 @@ namespace Install.Model.ContentDataStorage.DataFormat
 			return false;
 		}
 
-		private bool CheckOSAndLanguage(PackageDetail pkginfo, OSArchitect getarchitect, string getlang)
+		private bool CheckOSAndLanguage(PackageDetail packageDetail, OSArchitect architecture, string language)
 		{
-			if (pkginfo.Architecture == OSArchitect.Common || pkginfo.Architecture == getarchitect)
+			if (packageDetail.Architecture == OSArchitect.Common || packageDetail.Architecture == architecture)
 			{
 				// Language is used as a regular expression against the culture name, so a pattern
 				// like "ja" also matches any name containing it.
-				if (pkginfo.Language == "MultiLanguage" || Regex.IsMatch(getlang, pkginfo.Language))
+				if (packageDetail.Language == "MultiLanguage" || Regex.IsMatch(language, packageDetail.Language))
 				{
 					Logger.WriteDebugging("Check value null");
 					Logger.WriteDebugging("END");
@@ -248,17 +248,17 @@ namespace Install.Model.ContentDataStorage.DataFormat
 			return false;
 		}
 
-		private PackageDetail CheckPackageList(PackageInfo pkglist, OSArchitect getarchitect, string getlang)
+		private PackageDetail CheckPackageList(PackageInfo packageInfo, OSArchitect architecture, string language)
 		{
 			try
 			{
 				// The first package matching architecture and language is taken; list order sets
 				// the preference.
-				foreach (var pkginfo in pkglist.PackageDetailList)
+				foreach (var packageDetail in packageInfo.PackageDetailList)
 				{
-					if (this.CheckOSAndLanguage(pkginfo, getarchitect, getlang))
+					if (this.CheckOSAndLanguage(packageDetail, architecture, language))
 					{
-						return pkginfo;
+						return packageDetail;
 					}
 				}
 			}
