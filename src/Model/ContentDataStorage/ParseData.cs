@@ -251,7 +251,7 @@ namespace Install.Model.ContentDataStorage
 			{
 				foreach (ModelInfo modelInfo in product.ModelList)
 				{
-					this.AddDeviceModelConfig(product, modelInfo, ref devicemodelconfiglist);
+					this.AddDeviceModelConfig(product, modelInfo, devicemodelconfiglist);
 				}
 			}
 				
@@ -262,7 +262,7 @@ namespace Install.Model.ContentDataStorage
 		/// The vendor prefix is written back into modelInfo.Model, so calling this twice on the same
 		/// ModelInfo adds the prefix twice.
 		/// </summary>
-		private void AddDeviceModelConfig(Product product, ModelInfo modelInfo, ref Collection<DeviceModelConfig> devicemodelconfiglist)
+		private void AddDeviceModelConfig(Product product, ModelInfo modelInfo, Collection<DeviceModelConfig> devicemodelconfiglist)
 		{
 			if (product.Destination == "NB" || product.Destination == "NBAP")
 			{

@@ -697,7 +697,7 @@ namespace Install.Model.ContentDataStorage
                 return null;
             }
 
-            infolist = this.CreateDeviceModelInfo(ref infolist, isFilter, deviceModelConfigList);
+            infolist = this.CreateDeviceModelInfo(infolist, isFilter, deviceModelConfigList);
             Logger.WriteDebugging("infolist : {0}", infolist.Count);
             Logger.WriteDebugging("END");
             return infolist;
@@ -710,7 +710,7 @@ namespace Install.Model.ContentDataStorage
         /// <param name="isFilter">if set to <c>true</c> [is filter].</param>
         /// <param name="deviceModelConfigList">The device model configuration list.</param>
         /// <returns></returns>
-        private Collection<DeviceModelInfo> CreateDeviceModelInfo(ref Collection<DeviceModelInfo> infolist, bool isFilter, Collection<DeviceModelConfig> deviceModelConfigList)
+        private Collection<DeviceModelInfo> CreateDeviceModelInfo(Collection<DeviceModelInfo> infolist, bool isFilter, Collection<DeviceModelConfig> deviceModelConfigList)
         {
             Collection<DeviceModelConfig> modelList = new Collection<DeviceModelConfig>();
             if (isFilter)

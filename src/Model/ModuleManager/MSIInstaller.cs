@@ -169,7 +169,7 @@ namespace Install.Model.ModuleManager
             int exitCode;
             try
             {
-                SetProcessToDefineExitCode(cmdGenerator, ref process, out exitCode);
+                SetProcessToDefineExitCode(cmdGenerator, process, out exitCode);
             }
             finally
             {
@@ -189,7 +189,7 @@ namespace Install.Model.ModuleManager
         /// <param name="cmdGenerator">command for calling exe installer</param>
         /// <param name="process">process</param>
         /// <param name="exitCode">ExitCode value of the process</param>
-        private void SetProcessToDefineExitCode(CommandGenerator cmdGenerator, ref System.Diagnostics.Process process, out int exitCode)
+        private void SetProcessToDefineExitCode(CommandGenerator cmdGenerator, System.Diagnostics.Process process, out int exitCode)
         {
             process.StartInfo.CreateNoWindow = true;
             // Shell execute is used, so the file name is resolved like a shell launch and no

@@ -295,13 +295,13 @@ namespace Install.Model.PackageDownloader
             }
             else
             {
-                CheckResponseOfWebException(ex, ref software, packageName);
+                CheckResponseOfWebException(ex, software, packageName);
             }
 
             return string.Empty;
         }
 
-        private void CheckResponseOfWebException(WebException ex, ref ModuleConfig software, string gaCategory)
+        private void CheckResponseOfWebException(WebException ex, ModuleConfig software, string gaCategory)
         {
             var response = ex.Response as HttpWebResponse;
             if (response != null)
