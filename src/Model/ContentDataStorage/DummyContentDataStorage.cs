@@ -153,11 +153,11 @@ namespace Install.Model.ContentDataStorage
             // XML target list therefore looks the same to callers as a cancelled load.
             if (devicemodelconfiglist != null && devicemodelconfiglist.Count > 0)
             {
-                foreach (DeviceModelConfig dmc in devicemodelconfiglist)
+                foreach (DeviceModelConfig config in devicemodelconfiglist)
                 {
                     // The returned collection holds the same DeviceModelInfo references as the
                     // configs, so changing an item here also changes the config it came from.
-                    infolist.Add(dmc.Modelinfo);
+                    infolist.Add(config.Modelinfo);
                 }
 
                 Logger.WriteDebugging("infolist : {0}", infolist.Count);

@@ -279,11 +279,11 @@ namespace Install.Model.DeviceManager
 
                 // The code is the HRESULT in upper-case hex, e.g. -2147024894 becomes "80070002"
                 // and the reported code becomes "APP-W80070002".
-                var strHResult = string.Format("{0:X}", e.HResult);
-                string errorExceptionCode = string.Format(CultureInfo.InvariantCulture, "APP-W{0}", strHResult);
+                var hresultHex = string.Format("{0:X}", e.HResult);
+                string errorExceptionCode = string.Format(CultureInfo.InvariantCulture, "APP-W{0}", hresultHex);
                 Logger.WriteGASendEvent("ExceptionError", errorExceptionCode, errorExceptionCode, 1L);
-                Logger.WriteInfo("Search printer exceptions: APP-W{0}", strHResult);
-                Logger.WriteDebugging("Search printer exceptions: APP-W{0}", strHResult);
+                Logger.WriteInfo("Search printer exceptions: APP-W{0}", hresultHex);
+                Logger.WriteDebugging("Search printer exceptions: APP-W{0}", hresultHex);
                 Logger.WriteException(e, true, false);
                 ShowMessageException(errorExceptionCode);
                 // Ends the search as cancelled after the user has already been told of the error.
