@@ -64,12 +64,12 @@ namespace Install.Model.ContentDataStorage
             // its name and a dash in front of every module name and description. For example,
             // "ja-JP" turns "PS Driver" into "ja-JP - PS Driver", which makes the culture behind
             // the placeholder list visible on screen.
-            string sCultureNamae = CultureService.CurrentCulture.Culture.Equals("en-US", System.StringComparison.CurrentCultureIgnoreCase) ?
+            string culturePrefix = CultureService.CurrentCulture.Culture.Equals("en-US", System.StringComparison.CurrentCultureIgnoreCase) ?
                     string.Empty :
                     CultureService.CurrentCulture.Culture + " - ";
 
-            Logger.WriteDebugging("CurrentUICulture = {0}", sCultureNamae);
-            DummyModuleConfigListInCulture(moduleconfiglist, dummyinfo_1, dummyinfo_2, sCultureNamae);
+            Logger.WriteDebugging("CurrentUICulture = {0}", culturePrefix);
+            DummyModuleConfigListInCulture(moduleconfiglist, dummyinfo_1, dummyinfo_2, culturePrefix);
 
             Logger.WriteDebugging("END");
             // The list is built anew on every call, so its names follow the culture current at
@@ -153,11 +153,11 @@ namespace Install.Model.ContentDataStorage
             // XML target list therefore looks the same to callers as a cancelled load.
             if (devicemodelconfiglist != null && devicemodelconfiglist.Count > 0)
             {
-                foreach (DeviceModelConfig dmc in devicemodelconfiglist)
+                foreach (DeviceModelConfig config in devicemodelconfiglist)
                 {
                     // The returned collection holds the same DeviceModelInfo references as the
                     // configs, so changing an item here also changes the config it came from.
-                    infolist.Add(dmc.Modelinfo);
+                    infolist.Add(config.Modelinfo);
                 }
 
                 Logger.WriteDebugging("infolist : {0}", infolist.Count);

@@ -46,10 +46,10 @@ namespace Install.Model.ContentDataStorage
             string serverurl = $"{Settings.Default.ContentServerURL.Trim()}/easysetup/IFInfo.xml";
             string filePathServerIF = Utilities.GetAppDataFolder("IFInfo.xml");
 
-            string downloadTask = await this.DownloadSettingFile(serverurl, filePathServerIF, cancellationToken).ConfigureAwait(false);
+            string downloadedFile = await this.DownloadSettingFile(serverurl, filePathServerIF, cancellationToken).ConfigureAwait(false);
             // A null result means the download failed or was refused, and the user has already
             // been shown a dialog.
-            if (downloadTask != null)
+            if (downloadedFile != null)
             {
                 return await this.GetVersionAsync(filePathServerIF).ConfigureAwait(false);
             }
@@ -90,8 +90,8 @@ namespace Install.Model.ContentDataStorage
 
             // This is the same download path as the version file. Parsing and deleting the file
             // happen in GetDeviceModelConfigsForSearchFilterAsync.
-            string downloadTask = await this.DownloadSettingFile(serverurl, filePathTargetList, cancellationToken).ConfigureAwait(false);
-            if (downloadTask != null)
+            string downloadedFile = await this.DownloadSettingFile(serverurl, filePathTargetList, cancellationToken).ConfigureAwait(false);
+            if (downloadedFile != null)
             {
                 return await this.GetDeviceModelConfigsForSearchFilterAsync(filePathTargetList).ConfigureAwait(false);
             }
@@ -116,7 +116,7 @@ namespace Install.Model.ContentDataStorage
             // even though there is no result.
             if (printerCollection == null || factory.ModelList == null)
             {
-                ConfigurateModuleFactory.Create().Progress = 100;
+                ConfigurateModuleFactory.Create().Progress = Constants.PROGRESS_MAX;
                 return null;
             }
 
@@ -186,7 +186,7 @@ namespace Install.Model.ContentDataStorage
         /// <returns></returns>
         private Collection<ModuleConfig> FinishLoadModuleConfig()
         {
-            ConfigurateModuleFactory.Create().Progress = 100;
+            ConfigurateModuleFactory.Create().Progress = Constants.PROGRESS_MAX;
             Logger.WriteDebugging("Check value null");
             Logger.WriteDebugging("END");
             return null;
@@ -230,8 +230,8 @@ namespace Install.Model.ContentDataStorage
             {
                 // The file name replaces "PackageInfo.xml" inside the package URL. For example,
                 // "A\B\PackageInfo.xml" with "x.zip" becomes "{server}/package/A/B/x.zip".
-                string trim = pkgurl.Replace("PackageInfo.xml", filename);
-                string path = $"{Settings.Default.ContentServerURL.Trim()}/package/{trim.Replace("\\", "/")}";
+                string relativePath = pkgurl.Replace("PackageInfo.xml", filename);
+                string path = $"{Settings.Default.ContentServerURL.Trim()}/package/{relativePath.Replace("\\", "/")}";
                 Logger.WriteDebugging("Check value null");
                 Logger.WriteDebugging("END");
                 return path;
@@ -398,7 +398,7 @@ namespace Install.Model.ContentDataStorage
 
                 // The cursor override is cleared before any error dialog is shown, so a busy
                 // cursor does not stay over the dialog.
-                this.OverrideCursorWhenDonload();
+                this.OverrideCursorWhenDownload();
 
                 this.DownloadProgressError(ref downloadSuccess, ref retryResult);
             }
@@ -411,9 +411,9 @@ namespace Install.Model.ContentDataStorage
         }
 
         /// <summary>
-        /// Overrides the cursor when donload.
+        /// Overrides the cursor after a download.
         /// </summary>
-        private void OverrideCursorWhenDonload()
+        private void OverrideCursorWhenDownload()
         {
             Utilities.RunInUiThreadSync(() =>
             {
@@ -697,7 +697,7 @@ namespace Install.Model.ContentDataStorage
                 return null;
             }
 
-            infolist = this.CreateDeviceModelInfo(ref infolist, isFilter, deviceModelConfigList);
+            infolist = this.CreateDeviceModelInfo(infolist, isFilter, deviceModelConfigList);
             Logger.WriteDebugging("infolist : {0}", infolist.Count);
             Logger.WriteDebugging("END");
             return infolist;
@@ -710,7 +710,7 @@ namespace Install.Model.ContentDataStorage
         /// <param name="isFilter">if set to <c>true</c> [is filter].</param>
         /// <param name="deviceModelConfigList">The device model configuration list.</param>
         /// <returns></returns>
-        private Collection<DeviceModelInfo> CreateDeviceModelInfo(ref Collection<DeviceModelInfo> infolist, bool isFilter, Collection<DeviceModelConfig> deviceModelConfigList)
+        private Collection<DeviceModelInfo> CreateDeviceModelInfo(Collection<DeviceModelInfo> infolist, bool isFilter, Collection<DeviceModelConfig> deviceModelConfigList)
         {
             Collection<DeviceModelConfig> modelList = new Collection<DeviceModelConfig>();
             if (isFilter)
@@ -772,14 +772,14 @@ namespace Install.Model.ContentDataStorage
             // Integer division, so the per-model steps can add up to less than 100 (3 models give
             // 33 each, 99 in total). Progress is only forced to 100 after every model has loaded.
             // The divisor is never zero here because the only caller passes a non-empty list.
-            int percentIncrease = 100 / modelList.Count;
+            int percentIncrease = Constants.PROGRESS_MAX / modelList.Count;
             var moduleconfigList = await this.GetListModuleConfigAsync(modelList, percentIncrease, cancellationToken).ConfigureAwait(false);
             if (moduleconfigList == null)
             {
                 return null;
             }
 
-            ConfigurateModuleFactory.Create().Progress = 100;
+            ConfigurateModuleFactory.Create().Progress = Constants.PROGRESS_MAX;
             Logger.WriteDebugging("END");
             return moduleconfigList;
         }
@@ -794,13 +794,13 @@ namespace Install.Model.ContentDataStorage
         private async Task<Collection<ModuleConfig>> GetListModuleConfigAsync(Collection<DeviceModelInfo> modelList, int percentIncrease, CancellationToken cancellationToken)
         {
             Collection<ModuleConfig> moduleconfigList = new Collection<ModuleConfig>();
-            Collection<DeviceModelInfo> lstTemp = new Collection<DeviceModelInfo>();
+            Collection<DeviceModelInfo> loadedModels = new Collection<DeviceModelInfo>();
             foreach (var item in modelList)
             {
                 // Two selected printers can match the same DeviceModelInfo, because GetModelList
                 // matches only by name and destination. The duplicate is skipped so its
                 // ModuleList.xml is not downloaded twice and its modules are not added twice.
-                if (lstTemp.Contains(item))
+                if (loadedModels.Contains(item))
                 {
                     continue;
                 }
@@ -818,7 +818,7 @@ namespace Install.Model.ContentDataStorage
                 // sets at the end.
                 ConfigurateModuleFactory.Create().Progress += percentIncrease;
                 this.AddModuleConfig(moduleconfigList, moduleConfigs, item);
-                lstTemp.Add(item);
+                loadedModels.Add(item);
             }
 
             return moduleconfigList;

@@ -90,7 +90,7 @@ namespace Install.Model.DeviceManager
             List<SNMPSearchResult> listSearchResults = new List<SNMPSearchResult>();
             try
             {
-                await GetListPrinterInfoFromApdapterAsync(listSearchResults, searchInfos).ConfigureAwait(false);
+                await GetListPrinterInfoFromAdapterAsync(listSearchResults, searchInfos).ConfigureAwait(false);
             }
             catch (Exception ex)
             {
@@ -111,7 +111,7 @@ namespace Install.Model.DeviceManager
         /// <returns>list printer found</returns>
         private static async Task<List<Printer>> CheckNumberBroadCastFromAdapterAsync(List<Printer> lstPrinter)
         {
-            DiscoveryServiceFactory.Create().Progress = 100;
+            DiscoveryServiceFactory.Create().Progress = Constants.PROGRESS_MAX;
             await Task.Delay(100).ConfigureAwait(false);
             Logger.WriteDebugging("lstPrinter : {0}", lstPrinter.Count);
             Logger.WriteDebugging("END");
@@ -172,18 +172,18 @@ namespace Install.Model.DeviceManager
             /// <param name="count">Count</param>
             /// <param name="snmpVersion">SNMP version</param>
             /// <param name="sIPAddress">IP Address</param>
-            /// <param name="sCoummunityName">Community name</param>
+            /// <param name="sCommunityName">Community name</param>
             /// <param name="accessDeviceType">Access device type</param>
             [DllImport("modules\\PrinterSearchDLL.dll", EntryPoint = "SNMPSearchPrinterEx", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl, PreserveSig = false)]
-            private static extern void SNMPSearchPrinterEx([MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_BSTR)]out string[] listPrinterInfo, string[] sSysOIDList, int count, int snmpVersion, string sIPAddress, string sCoummunityName, int accessDeviceType);
+            private static extern void SNMPSearchPrinterEx([MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_BSTR)]out string[] listPrinterInfo, string[] sSysOIDList, int count, int snmpVersion, string sIPAddress, string sCommunityName, int accessDeviceType);
 
             /// <summary>
             /// Find or watching number devices can be found
             /// </summary>
             /// <param name="expectedTime">time watching</param>
-            /// <param name="sCoummunityName">community name</param>
+            /// <param name="sCommunityName">community name</param>
             [DllImport("modules\\PrinterSearchDLL.dll", EntryPoint = "FindDeviceMultiTime", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl, PreserveSig = false)]
-            private static extern void FindDeviceMultiTime([MarshalAs(UnmanagedType.I4)]out int expectedTime, string sCoummunityName);
+            private static extern void FindDeviceMultiTime([MarshalAs(UnmanagedType.I4)]out int expectedTime, string sCommunityName);
 
             /// <summary>
             /// Find printers
@@ -191,9 +191,9 @@ namespace Install.Model.DeviceManager
             /// <param name="listPrinterInfo">list printer information</param>
             /// <param name="sSysOIDList">sysoid list</param>
             /// <param name="count">number items count</param>
-            /// <param name="sCoummunityName">community name</param>
+            /// <param name="sCommunityName">community name</param>
             [DllImport("modules\\PrinterSearchDLL.dll", EntryPoint = "FindDeviceMulti", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl, PreserveSig = false)]
-            private static extern void FindDeviceMulti([MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_BSTR)]out string[] listPrinterInfo, string[] sSysOIDList, int count, string sCoummunityName);
+            private static extern void FindDeviceMulti([MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_BSTR)]out string[] listPrinterInfo, string[] sSysOIDList, int count, string sCommunityName);
 
             /// <summary>
             /// Get Driver Version ( USB Only )
@@ -208,13 +208,13 @@ namespace Install.Model.DeviceManager
             /// <param name="listPrinterInfo">list printer information</param>
             /// <param name="sSysOIDList">sysoid list</param>
             /// <param name="count">number items count</param>
-            /// <param name="sCoummunityName">community name</param>
-            public static void FindDeviceMultiMethods([MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_BSTR)]out string[] listPrinterInfo, string[] sSysOIDList, int count, string sCoummunityName)
+            /// <param name="sCommunityName">community name</param>
+            public static void FindDeviceMultiMethods([MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_BSTR)]out string[] listPrinterInfo, string[] sSysOIDList, int count, string sCommunityName)
             {
                 Logger.WriteDebugging("START");
                 try
                 {
-                    FindDeviceMulti(out listPrinterInfo, sSysOIDList, count, sCoummunityName);
+                    FindDeviceMulti(out listPrinterInfo, sSysOIDList, count, sCommunityName);
                 }
                 catch (COMException ex)
                 {
@@ -279,11 +279,11 @@ namespace Install.Model.DeviceManager
 
                 // The code is the HRESULT in upper-case hex, e.g. -2147024894 becomes "80070002"
                 // and the reported code becomes "APP-W80070002".
-                var strHResult = string.Format("{0:X}", e.HResult);
-                string errorExceptionCode = string.Format(CultureInfo.InvariantCulture, "APP-W{0}", strHResult);
+                var hresultHex = string.Format("{0:X}", e.HResult);
+                string errorExceptionCode = string.Format(CultureInfo.InvariantCulture, "APP-W{0}", hresultHex);
                 Logger.WriteGASendEvent("ExceptionError", errorExceptionCode, errorExceptionCode, 1L);
-                Logger.WriteInfo("Search printer exceptions: APP-W{0}", strHResult);
-                Logger.WriteDebugging("Search printer exceptions: APP-W{0}", strHResult);
+                Logger.WriteInfo("Search printer exceptions: APP-W{0}", hresultHex);
+                Logger.WriteDebugging("Search printer exceptions: APP-W{0}", hresultHex);
                 Logger.WriteException(e, true, false);
                 ShowMessageException(errorExceptionCode);
                 // Ends the search as cancelled after the user has already been told of the error.
@@ -330,7 +330,7 @@ namespace Install.Model.DeviceManager
         /// </summary>
         /// <param name="listSearchResults">list search result</param>
         /// <param name="searchInfos">list printer to search</param>
-        private async static Task GetListPrinterInfoFromApdapterAsync(List<SNMPSearchResult> listSearchResults, Collection<DeviceModelConfig> searchInfos)
+        private async static Task GetListPrinterInfoFromAdapterAsync(List<SNMPSearchResult> listSearchResults, Collection<DeviceModelConfig> searchInfos)
         {
             var communityName = DiscoveryServiceFactory.Create().CommunityName;
             int iCountIds = 0;
@@ -349,14 +349,13 @@ namespace Install.Model.DeviceManager
             }
 
             // The community name is cut to 255 characters before either native call uses it.
-            CheckcommunityName(ref communityName);
+            CheckCommunityName(ref communityName);
             int searchTime = FindDeviceSNMPMultiTime(communityName);
             using (var timer = new System.Timers.Timer())
             {
                 // Integer division by 99 ticks, e.g. 5000 ms gives a 50 ms interval, so the bar
                 // reaches 99 about when the estimate runs out.
-                var interval = Math.Max(searchTime, MinimumSearchTimeInMillisec) / ProgressBarTemporaryMax;
-                timer.Interval = interval;
+                timer.Interval = Math.Max(searchTime, MinimumSearchTimeInMillisec) / ProgressBarTemporaryMax;
                 // Ticks fire on thread-pool threads while the native search blocks this one.
                 timer.Elapsed += new ElapsedEventHandler(Timer_Tick);
                 timer.Start();
@@ -366,7 +365,7 @@ namespace Install.Model.DeviceManager
                 // Set before the timer stops, so a late tick sees 100 and leaves it there.
                 lock (ProgressLock)
                 {
-                    DiscoveryServiceFactory.Create().Progress = 100;
+                    DiscoveryServiceFactory.Create().Progress = Constants.PROGRESS_MAX;
                 }
 
                 timer.Stop();
@@ -388,10 +387,10 @@ namespace Install.Model.DeviceManager
             // Read and write are one step under the lock, so overlapping ticks each add 1.
             lock (ProgressLock)
             {
-                int temp = DiscoveryServiceFactory.Create().Progress;
-                if (temp < ProgressBarTemporaryMax)
+                int progress = DiscoveryServiceFactory.Create().Progress;
+                if (progress < ProgressBarTemporaryMax)
                 {
-                    DiscoveryServiceFactory.Create().Progress = temp + 1;
+                    DiscoveryServiceFactory.Create().Progress = progress + 1;
                 }
             }
         }
@@ -410,7 +409,7 @@ namespace Install.Model.DeviceManager
         /// Check community name over 255
         /// </summary>
         /// <param name="communityName">community name</param>
-        private static void CheckcommunityName(ref string communityName)
+        private static void CheckCommunityName(ref string communityName)
         {
             // Counts UTF-16 chars; a null community name throws here.
             if (communityName.Count() > 255)

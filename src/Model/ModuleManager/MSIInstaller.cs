@@ -126,7 +126,7 @@ namespace Install.Model.ModuleManager
                            break;
                    }
 
-                   GetModuleConfig(software, exitCode);
+                   UpdateModuleByExitCode(software, exitCode);
                    Logger.WriteDebugging("ExitCode : {0}", exitCode);
                    Logger.WriteDebugging("Module : {0} have status install : {1}", software.ModuleName, software.InstallStatus);
                    Logger.WriteDebugging(Common.Def.END);
@@ -169,7 +169,7 @@ namespace Install.Model.ModuleManager
             int exitCode;
             try
             {
-                SetProcessToDefineExitCode(cmdGenerator, ref process, out exitCode);
+                SetProcessToDefineExitCode(cmdGenerator, process, out exitCode);
             }
             finally
             {
@@ -189,7 +189,7 @@ namespace Install.Model.ModuleManager
         /// <param name="cmdGenerator">command for calling exe installer</param>
         /// <param name="process">process</param>
         /// <param name="exitCode">ExitCode value of the process</param>
-        private void SetProcessToDefineExitCode(CommandGenerator cmdGenerator, ref System.Diagnostics.Process process, out int exitCode)
+        private void SetProcessToDefineExitCode(CommandGenerator cmdGenerator, System.Diagnostics.Process process, out int exitCode)
         {
             process.StartInfo.CreateNoWindow = true;
             // Shell execute is used, so the file name is resolved like a shell launch and no
@@ -208,7 +208,7 @@ namespace Install.Model.ModuleManager
         /// </summary>
         /// <param name="software">ModuleConfig</param>
         /// <param name="exitCode">int</param>
-        private void GetModuleConfig(ModuleConfig software, int exitCode)
+        private void UpdateModuleByExitCode(ModuleConfig software, int exitCode)
         {
             // Analytics category is package name and version, for example "Pkg/1.2".
             string hitCategory = software.Installinfo.PackageName + "/" + software.Installinfo.Version;
