@@ -8,6 +8,7 @@ using System.Windows.Input;
 using Install.Model;
 using Install.Model.DeviceManager;
 using Install.Common;
+using Install.Common.GA;
 using Install.Common.Log;
 using Install.Properties;
 using Install.ViewModel.Command;
@@ -392,15 +393,15 @@ namespace Install.ViewModel
                 strDecisionState = "Manual/Found";
                 // Two events are sent per outcome: one keyed by the decision state and one keyed
                 // by the raw search text, both with the same label and value 1.
-                Logger.WriteGASendEvent("PrinterSearch", strDecisionState, label, 1);
-                Logger.WriteGASendEvent("PrinterSearch", this.SearchString, label, 1);
+                Logger.WriteGASendEvent("PrinterSearch", strDecisionState, label, GAConstants.GANUMBER);
+                Logger.WriteGASendEvent("PrinterSearch", this.SearchString, label, GAConstants.GANUMBER);
             }
             else
             {
                 // On failure, "-" stands in for the model label so both events are still sent.
                 strDecisionState = "Manual/Not Found";
-                Logger.WriteGASendEvent("PrinterSearch", strDecisionState, "-", 1);
-                Logger.WriteGASendEvent("PrinterSearch", this.SearchString, "-", 1);
+                Logger.WriteGASendEvent("PrinterSearch", strDecisionState, "-", GAConstants.GANUMBER);
+                Logger.WriteGASendEvent("PrinterSearch", this.SearchString, "-", GAConstants.GANUMBER);
             }
         }
 

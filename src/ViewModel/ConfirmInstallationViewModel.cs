@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows;
 
 using Install.Common;
+using Install.Common.GA;
 using Install.Common.Log;
 using Install.Model;
 using Install.Properties;
@@ -85,7 +86,7 @@ namespace Install.ViewModel
 
                 var label = config.ModuleName + "/" + connection;
                 var decision = config.IsRecommanded ? "Recomanded" : "Deprecation";
-                Logger.WriteGASendEvent(packageName, decision, label, 1);
+                Logger.WriteGASendEvent(packageName, decision, label, GAConstants.GANUMBER);
             }
         }
 

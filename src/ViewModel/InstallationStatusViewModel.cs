@@ -1,4 +1,5 @@
 using Install.Common;
+using Install.Common.GA;
 using Install.Common.Log;
 using Install.Model;
 using Install.Model.ModuleManager;
@@ -949,17 +950,17 @@ namespace Install.ViewModel
                     !this.IsNeedShowMessageError() &&
                     !this.IsNeedShowMessageWarning())
             {
-                Logger.WriteGASendEvent("LogInfo", "Canceled", "-", 1L);
+                Logger.WriteGASendEvent("LogInfo", "Canceled", "-", GAConstants.GANUMBER);
                 return;
             }
             else if (this.IsNeedShowMessageError() ||
                 this.IsNeedShowMessageWarning())
             {
-                Logger.WriteGASendEvent("LogInfo", "Has Failed", "-", 1L);
+                Logger.WriteGASendEvent("LogInfo", "Has Failed", "-", GAConstants.GANUMBER);
                 return;
             }
 
-            Logger.WriteGASendEvent("LogInfo", "All Succeed", "-", 1L);
+            Logger.WriteGASendEvent("LogInfo", "All Succeed", "-", GAConstants.GANUMBER);
         }
         #endregion
     }

@@ -222,7 +222,7 @@ namespace Install.ViewModel
             // after the check has run.
             bool result = CheckCanNexttoPageInstall();
             string selectOptionChangeInstall = selectFuncView.ViewModel.IsChangeCheckBox ? "Change" : "Default";
-            Logger.WriteGASendEvent("SelectFunction", selectOptionChangeInstall, selectFuncView.ViewModel.IsOpenConfirmDriver.ToString(), 1L);
+            Logger.WriteGASendEvent("SelectFunction", selectOptionChangeInstall, selectFuncView.ViewModel.IsOpenConfirmDriver.ToString(), GAConstants.GANUMBER);
             Logger.WriteDebugging("Check value : {0}", result);
             Logger.WriteDebugging("END");
             return result;

@@ -6,6 +6,7 @@ using System.Windows;
 using System.Windows.Input;
 
 using Install.Common;
+using Install.Common.GA;
 using Install.Common.Log;
 using static Install.Common.SwitchPages;
 using Install.Model;
@@ -418,13 +419,13 @@ namespace Install.ViewModel
                 {
                     var label = printer.Name + " /" + printer.ConnectionType;
                     var action = triggerSearch + "/Found";
-                    Logger.WriteGASendEvent("PrinterSearch", action, label, 1);
+                    Logger.WriteGASendEvent("PrinterSearch", action, label, GAConstants.GANUMBER);
                 }
             }
             else
             {
                 var action = triggerSearch + "/Not Found";
-                Logger.WriteGASendEvent("PrinterSearch", action, "-", 1);
+                Logger.WriteGASendEvent("PrinterSearch", action, "-", GAConstants.GANUMBER);
             }
         } // end SearchPrinterWriteLogGA
 

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Input;
 
 using Install.Common;
+using Install.Common.GA;
 using Install.Common.Log;
 using Install.Model;
 using Install.Model.DeviceManager;
@@ -223,7 +224,7 @@ namespace Install.ViewModel
                     {
                         // For example, name X with connection type Y gives the label "X /Y".
                         var label = item.Name + " /" + item.ConnectionType.ToString();
-                        Logger.WriteGASendEvent("SelectPrinter", "Resource Auto", label, 1);
+                        Logger.WriteGASendEvent("SelectPrinter", "Resource Auto", label, GAConstants.GANUMBER);
                     }
                 }
             }
@@ -235,7 +236,7 @@ namespace Install.ViewModel
                     if (item.IsSelected)
                     {
                         var label = item.Name + " /" + item.ConnectionType.ToString();
-                        Logger.WriteGASendEvent("SelectPrinter", "Resource Manual", label, 1);
+                        Logger.WriteGASendEvent("SelectPrinter", "Resource Manual", label, GAConstants.GANUMBER);
                     }
                 }
             }

@@ -6,6 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Install.Common;
+using Install.Common.GA;
 using Install.Common.Log;
 using Install.Model.DeviceManager;
 using Install.Model.ModuleManager;
@@ -290,7 +291,7 @@ namespace Install.Model.ContentDataStorage
                     Utilities.ErrorCodeXML = "CONF-00";
                     Logger.WriteDebugging("Sever is updating : {0}", "CONF-00");
                     Logger.WriteInfo("Sever is updating : {0}", "CONF-00");
-                    Logger.WriteGASendEvent("ExceptionError", Utilities.ErrorCodeXML, Utilities.ErrorCodeXML, 1);
+                    Logger.WriteGASendEvent("ExceptionError", Utilities.ErrorCodeXML, Utilities.ErrorCodeXML, GAConstants.GANUMBER);
                 }
 
                 return false;
@@ -325,7 +326,7 @@ namespace Install.Model.ContentDataStorage
             {
                 Logger.WriteDebugging(DownloadHelper.StatusCode);
                 Logger.WriteInfo("Value : {0}", DownloadHelper.StatusCode);
-                Logger.WriteGASendEvent("ExceptionError", DownloadHelper.StatusCode, DownloadHelper.StatusCode, 1);
+                Logger.WriteGASendEvent("ExceptionError", DownloadHelper.StatusCode, DownloadHelper.StatusCode, GAConstants.GANUMBER);
                 DownloadHelper.ShowMessageException();
             }
             else
@@ -479,7 +480,7 @@ namespace Install.Model.ContentDataStorage
             else
             {
                 Logger.WriteInfo("Value : {0}", DownloadHelper.StatusCode);
-                Logger.WriteGASendEvent("ExceptionError", DownloadHelper.StatusCode, DownloadHelper.StatusCode, 1);
+                Logger.WriteGASendEvent("ExceptionError", DownloadHelper.StatusCode, DownloadHelper.StatusCode, GAConstants.GANUMBER);
             }
 
             // This runs synchronously on the UI thread, so the value the dialog returns is already
@@ -514,7 +515,7 @@ namespace Install.Model.ContentDataStorage
             else
             {
                 Logger.WriteInfo("Value : {0}", DownloadHelper.StatusCode);
-                Logger.WriteGASendEvent("ExceptionError", DownloadHelper.StatusCode, DownloadHelper.StatusCode, 1);
+                Logger.WriteGASendEvent("ExceptionError", DownloadHelper.StatusCode, DownloadHelper.StatusCode, GAConstants.GANUMBER);
             }
 
             Utilities.RunInUiThreadSync(() =>
@@ -546,7 +547,7 @@ namespace Install.Model.ContentDataStorage
             else
             {
                 Logger.WriteInfo("Value : {0}", DownloadHelper.StatusCode);
-                Logger.WriteGASendEvent("ExceptionError", DownloadHelper.StatusCode, DownloadHelper.StatusCode, 1);
+                Logger.WriteGASendEvent("ExceptionError", DownloadHelper.StatusCode, DownloadHelper.StatusCode, GAConstants.GANUMBER);
             }
 
             Utilities.RunInUiThreadSync(() =>

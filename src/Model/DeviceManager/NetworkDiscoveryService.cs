@@ -1,6 +1,7 @@
 namespace Install.Model.DeviceManager
 {
     using Common;
+    using Common.GA;
     using Common.Log;
     using Properties;
     using System;
@@ -281,7 +282,7 @@ namespace Install.Model.DeviceManager
                 // and the reported code becomes "APP-W80070002".
                 var hresultHex = string.Format("{0:X}", e.HResult);
                 string errorExceptionCode = string.Format(CultureInfo.InvariantCulture, "APP-W{0}", hresultHex);
-                Logger.WriteGASendEvent("ExceptionError", errorExceptionCode, errorExceptionCode, 1L);
+                Logger.WriteGASendEvent("ExceptionError", errorExceptionCode, errorExceptionCode, GAConstants.GANUMBER);
                 Logger.WriteInfo("Search printer exceptions: APP-W{0}", hresultHex);
                 Logger.WriteDebugging("Search printer exceptions: APP-W{0}", hresultHex);
                 Logger.WriteException(e, true, false);

@@ -7,6 +7,7 @@ using System.Threading;
 using System.Threading.Tasks;
 
 using Install.Common;
+using Install.Common.GA;
 using Install.Common.Log;
 using Install.Model.ContentDataStorage;
 using Install.Model.DeviceManager;
@@ -99,7 +100,7 @@ namespace Install.Model.PackageDownloader
         {
             var gaAction = software.Installinfo.PackageName + "/" + software.Installinfo.Version;
             software.DownloadLocalPath = localPath;
-            Logger.WriteGASendEvent(gaAction, "Finish Download", "-", 1);
+            Logger.WriteGASendEvent(gaAction, "Finish Download", "-", GAConstants.GANUMBER);
 
             if (software.Type == Constants.ModuleConfigDriver)
             {
@@ -144,7 +145,7 @@ namespace Install.Model.PackageDownloader
 
         private string DefineSoftwareWithServerExit(ModuleConfig software)
         {
-            Logger.WriteGASendEvent("ExceptionError", DownloadHelper.StatusCode, DownloadHelper.StatusCode, 1);
+            Logger.WriteGASendEvent("ExceptionError", DownloadHelper.StatusCode, DownloadHelper.StatusCode, GAConstants.GANUMBER);
             Logger.WriteDebugging("Sever is updating : {0}", "CONF-00");
             Logger.WriteInfo("Sever is updating : {0}", "CONF-00");
             SetSoftWare(software, InstallStatus.DownloadError, Resources.UI_INSTALL_PROGRESS_STATUS_DLFAIL);
@@ -306,7 +307,7 @@ namespace Install.Model.PackageDownloader
             var response = ex.Response as HttpWebResponse;
             if (response != null)
             {
-                Logger.WriteGASendEvent(gaCategory, "Fail Download", response.StatusCode.ToString(), 1);
+                Logger.WriteGASendEvent(gaCategory, "Fail Download", response.StatusCode.ToString(), GAConstants.GANUMBER);
             }
 
             software.InstallStatus = InstallStatus.DownloadError;
@@ -325,7 +326,7 @@ namespace Install.Model.PackageDownloader
             software.Status = Resources.UI_INSTALL_PROGRESS_STATUS_NOTINSTALLED;
             Logger.WriteInfo("{0}/{1}/{2}/{3} - {4}", software.PrinterName, Utilities.GetPortModule(software), software.ModuleName, software.Installinfo.Version, Resources.LOG_DOWNLOAD_CANCEL);
             Logger.WriteUserInfo("{0}{1} / v{2} {3}", software.ModuleName, Utilities.GetPortModuleWithUserlog(software), software.Installinfo.Version, Resources.LOG_DOWNLOAD_CANCEL);
-            Logger.WriteGASendEvent(gaCategory, "Cancel Download", "-", 1);
+            Logger.WriteGASendEvent(gaCategory, "Cancel Download", "-", GAConstants.GANUMBER);
         }
 
         private void WebClient_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
